@@ -1,0 +1,101 @@
+namespace Weltetor.Wildcat.MongoDb.Models.Companies;
+
+using System.Text.Json.Serialization;
+using Weltetor.Wildcat.MongoDb.Abstractions;
+using Weltetor.Wildcat.Shared.Databases;
+using Weltetor.Wildcat.Shared.Dtos;
+using Weltetor.Wildcat.Shared.Enums;
+using Weltetor.Wildcat.Shared.ValueObjects;
+
+/// <inheritdoc cref="IArchiveModel" />
+/// <inheritdoc cref="ICacheableDto" />
+/// <inheritdoc cref="IVersionableDto" />
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Company", Version = "1.2")]
+public partial class Company : IArchiveModel
+{
+    /// <summary>
+    /// Initializes a new instance of the <see cref="Company"/> class.
+    /// </summary>
+    /// <param name="tenantId">.</param>
+    /// <param name="id">.</param>
+    /// <param name="name">.</param>
+    /// <param name="businessNumber">.</param>
+    /// <param name="invoiceEmail">.</param>
+    /// <param name="emailDomain">.</param>
+    /// <param name="defaultInvoiceReferenceNote">.</param>
+    /// <param name="originatingOutletId">.</param>
+    /// <param name="originatingIntegrationType">.</param>
+    /// <param name="addresses">.</param>
+    /// <param name="countryCode">.</param>
+    /// <param name="phoneNumber">.</param>
+    /// <param name="created">.</param>
+    /// <param name="modified">.</param>
+    /// <param name="status">.</param>
+    /// <param name="isDeleted">.</param>
+    /// <param name="integrations">.</param>
+    /// <param name="members">.</param>
+    /// <param name="deleted">.</param>
+    /// <param name="allowFreeDelivery">.</param>
+    /// <param name="gLN">.</param>
+    /// <param name="companyReference">.</param>
+    /// <param name="defaultInvoiceOrderType">.</param>
+    [JsonConstructor]
+    public Company(
+        Guid tenantId,
+        Guid id,
+        string name,
+        string businessNumber,
+        EmailAddress invoiceEmail,
+        string emailDomain,
+        string defaultInvoiceReferenceNote,
+        Guid? originatingOutletId,
+        IntegrationTypes? originatingIntegrationType,
+        List<CompanyAddress> addresses,
+        string countryCode,
+        string phoneNumber,
+        DateTime created,
+        DateTime modified,
+        CompanyApprovalStatuses status,
+        bool isDeleted,
+        List<CompanyIntegration> integrations,
+        List<CompanyMember> members,
+        DateTime? deleted,
+        bool allowFreeDelivery,
+        string gLN,
+        string companyReference,
+        InvoiceOrderTypes? defaultInvoiceOrderType)
+    {
+        // The parameter order differs from the other records, with tenantId first. Any positional
+        // call must follow this exact order.
+        this.TenantId = tenantId;
+        this.Id = id;
+        this.Name = name;
+        this.BusinessNumber = businessNumber;
+        this.InvoiceEmail = invoiceEmail;
+        this.EmailDomain = emailDomain;
+        this.DefaultInvoiceReferenceNote = defaultInvoiceReferenceNote;
+        this.OriginatingOutletId = originatingOutletId;
+        this.OriginatingIntegrationType = originatingIntegrationType;
+        // Addresses, integrations and members are kept as the caller's mutable List instances,
+        // without copying or null defaults. Changes made through the caller's list show up in this
+        // record.
+        this.Addresses = addresses;
+        this.CountryCode = countryCode;
+        this.PhoneNumber = phoneNumber;
+        this.Created = created;
+        this.Modified = modified;
+        this.Status = status;
+        // The isDeleted flag and the deleted timestamp are stored independently. Nothing here
+        // keeps them consistent, so either may be set without the other.
+        this.IsDeleted = isDeleted;
+        this.Integrations = integrations;
+        this.Members = members;
+        this.Deleted = deleted;
+        this.AllowFreeDelivery = allowFreeDelivery;
+        // The parameter is named gLN so that the JSON constructor can bind it to the GLN property
+        // by case-insensitive name matching. Renaming either breaks binding.
+        this.GLN = gLN;
+        this.CompanyReference = companyReference;
+        this.DefaultInvoiceOrderType = defaultInvoiceOrderType;
+    }
+}
