@@ -1,4 +1,4 @@
-using Weltetor.Wildcat.Domain.Abstractions.ValueObjects;
+using Weltetor.Wildcat.Shared.ValueObjects;
 using MongoDB.Bson;
 using MongoDB.Driver;
 

@@ -1,5 +1,7 @@
-using Weltetor.Wildcat.Domain.Abstractions.Services;
+using Weltetor.Wildcat.Shared.Services;
+using Weltetor.Wildcat.MongoDb.Abstractions;
 using Weltetor.Wildcat.MongoDb.Extensions;
+using Weltetor.Wildcat.MongoDb.Migrations;
 using MongoDB.Bson;
 using MongoDB.Bson.Serialization;
 using MongoDB.Driver;
@@ -10,17 +12,6 @@ using System.Text.Json.Nodes;
 
 namespace Weltetor.Wildcat.MongoDb
 {
-    /// <summary>
-    /// CriticalFinished means the blocking migrations are done or discovery failed.
-    /// CompletelyFinished means the background ones are done too.
-    /// </summary>
-    public enum MongoDbMigrationStatus
-    {
-        NotFinished,
-        CriticalFinished,
-        CompletelyFinished
-    }
-
     public class MongoDbMigrationService
     {
         /// <summary>
@@ -36,13 +27,15 @@ namespace Weltetor.Wildcat.MongoDb
         private readonly MongoClient _mongoClient;
         private readonly ILogger _logger;
         private readonly IEnvironmentService _environmentService;
+        private readonly IMongoDBSettings _mongoDBSettings;
         private readonly MongoDbModelRegister _mongoDbModelRegister;
 
-        internal MongoDbMigrationService(MongoClient mongoClient, ILogger logger, IEnvironmentService environmentService, MongoDbModelRegister mongoDbModelRegister)
+        internal MongoDbMigrationService(MongoClient mongoClient, ILogger logger, IEnvironmentService environmentService, IMongoDBSettings mongoDBSettings, MongoDbModelRegister mongoDbModelRegister)
         {
             _mongoClient = mongoClient;
             _logger = logger;
             _environmentService = environmentService;
+            _mongoDBSettings = mongoDBSettings;
             _mongoDbModelRegister = mongoDbModelRegister;
         }
 
@@ -92,26 +85,27 @@ namespace Weltetor.Wildcat.MongoDb
 
         internal async Task CreateDatabaseIfNotExistsAsync(CancellationToken cancellationToken)
         {
-            var databasesCursor = await _mongoClient.ListDatabaseNamesAsync(cancellationToken);
-            var databases = await databasesCursor.ToListAsync(cancellationToken);
-
-            // Database names are compared case-insensitively.
-            if (databases.Any(i => string.Equals(i, _environmentService.GetDatabaseName(), StringComparison.OrdinalIgnoreCase)))
-            {
-                return;
-            }
-
-            var database = _mongoClient.GetDatabase(_environmentService.GetDatabaseName());
-
+            // Registered once, whether or not the database is new.
             // Stored records carry the type name as a required discriminator, and Id maps to the
             // document id.
-            BsonClassMap.RegisterClassMap<MongoDbMigrationData>(map =>
+            BsonClassMap.TryRegisterClassMap<MongoDbMigrationData>(map =>
             {
                 map.AutoMap();
                 map.SetDiscriminatorIsRequired(true);
                 map.SetDiscriminator(typeof(MongoDbMigrationData).Name);
                 map.SetIdMember(map.GetMemberMap("Id"));
             });
+
+            var databasesCursor = await _mongoClient.ListDatabaseNamesAsync(cancellationToken);
+            var databases = await databasesCursor.ToListAsync(cancellationToken);
+
+            // Database names are compared case-insensitively.
+            if (databases.Any(i => string.Equals(i, _environmentService.GetDatabaseName(_mongoDBSettings), StringComparison.OrdinalIgnoreCase)))
+            {
+                return;
+            }
+
+            var database = _mongoClient.GetDatabase(_environmentService.GetDatabaseName(_mongoDBSettings));
 
             // MongoDB creates a database lazily on its first write, so creating this collection is
             // what creates the database.
@@ -217,7 +211,7 @@ namespace Weltetor.Wildcat.MongoDb
                     // ExecuteAsync.
                     stopwatch.Restart();
 
-                    await migration.ExecuteAsync(_mongoClient.GetDatabase(_environmentService.GetDatabaseName()), migrationData, cancellationToken);
+                    await migration.ExecuteAsync(_mongoClient.GetDatabase(_environmentService.GetDatabaseName(_mongoDBSettings)), migrationData, cancellationToken);
 
                     // Saved after ExecuteAsync, so any changes the migration made to
                     // migrationData, such as Data, are persisted with the counters.
@@ -241,9 +235,9 @@ namespace Weltetor.Wildcat.MongoDb
         /// Returns the stored record, or inserts a new one with TimesRan 0 and empty Data. Its
         /// LastRunTime is unset, so an IsSingle migration will run.
         /// </summary>
-        private async Task<MongoDbMigrationData> GetMigrationAsync(string migrationName, CancellationToken cancellationToken)
+        internal async Task<MongoDbMigrationData> GetMigrationAsync(string migrationName, CancellationToken cancellationToken)
         {
-            var db = _mongoClient.GetDatabase(_environmentService.GetDatabaseName());
+            var db = _mongoClient.GetDatabase(_environmentService.GetDatabaseName(_mongoDBSettings));
             var collection = db.GetCollection<MongoDbMigrationData>("_migrations");
 
             var filter = Builders<MongoDbMigrationData>.Filter
@@ -269,9 +263,9 @@ namespace Weltetor.Wildcat.MongoDb
             return result;
         }
 
-        private async Task UpdateMigrationAsync(MongoDbMigrationData migrationData, CancellationToken cancellationToken)
+        internal async Task UpdateMigrationAsync(MongoDbMigrationData migrationData, CancellationToken cancellationToken)
         {
-            var db = _mongoClient.GetDatabase(_environmentService.GetDatabaseName());
+            var db = _mongoClient.GetDatabase(_environmentService.GetDatabaseName(_mongoDBSettings));
             var collection = db.GetCollection<MongoDbMigrationData>("_migrations");
 
             var filter = Builders<MongoDbMigrationData>.Filter

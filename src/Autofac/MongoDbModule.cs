@@ -1,4 +1,5 @@
 using Weltetor.Wildcat.MongoDb.Abstractions;
+using Weltetor.Wildcat.MongoDb.Migrations;
 using Weltetor.Wildcat.MongoDb.Services;
 using Weltetor.Wildcat.Shared.Dtos;
 using Autofac;
@@ -15,7 +16,7 @@ namespace Weltetor.Wildcat.MongoDb.Autofac
     /// Registers the connection, typed views and collections, and discovered services for the model
     /// set T.
     /// </summary>
-    public class MongoDbModule<T> : Module
+    public class MongoDbModule<T> : global::Autofac.Module
         where T : IMongoDbModels
     {
         /// <summary>

@@ -1,4 +1,3 @@
-using Weltetor.Wildcat.MongoDb.Run;
 using MongoDB.Bson;
 using MongoDB.Driver;
 
@@ -43,5 +42,15 @@ public sealed class MongoDbMigrationManager
     public Task UpdateMigrationAsync(MongoDbMigrationData migrationData, CancellationToken cancellationToken)
     {
         return _mongoDbMigrationService.UpdateMigrationAsync(migrationData, cancellationToken);
+    }
+
+    /// <summary>
+    /// Creates an ascending index per entry; an index that already exists is left as it is.
+    /// </summary>
+    public Task EnsureIndicesAsync(string collectionName, MongoDbIndexData[] indices, CancellationToken cancellationToken)
+    {
+        return Database.GetCollection<BsonDocument>(collectionName).Indexes.CreateManyAsync(
+            indices.Select(i => new CreateIndexModel<BsonDocument>(Builders<BsonDocument>.IndexKeys.Ascending(i.Field), new CreateIndexOptions { Name = i.Name })),
+            cancellationToken);
     }
 }

@@ -10,11 +10,14 @@ namespace Weltetor.Wildcat.MongoDb.Services.AdminUsers
     public interface IAdminUserMongoDbService : IMongoDbService
     {
         Task<bool> AnyAsync(Guid adminUserId, CancellationToken cancellationToken);
+        Task<AdminUser?> GetByIdAsync(Guid adminUserId, CancellationToken cancellationToken);
+        Task<AdminUser?> GetByIdentityUserIdAsync(Guid identityUserId, CancellationToken cancellationToken);
     }
 
 
     public partial class AdminUserMongoDbService : IAdminUserMongoDbService
     {
+        private readonly IMongoDBView<AdminUser> _mongoDBView;
 
         public AdminUserMongoDbService(IMongoDBView<AdminUser> mongoDBView)
         {

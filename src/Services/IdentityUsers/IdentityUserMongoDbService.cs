@@ -12,11 +12,14 @@ namespace Weltetor.Wildcat.MongoDb.Services.IdentityUsers
     {
        
         Task<bool> AnyAsync(Guid identityUserId, CancellationToken cancellationToken);
+        Task<IdentityUser?> GetByIdAsync(Guid identityUserId, CancellationToken cancellationToken);
+        Task<IdentityUser?> GetByProviderUserIdAsync(string providerUserId, CancellationToken cancellationToken);
     }
 
 
     public partial class IdentityUserMongoDbService : IIdentityUserMongoDbService
     {
+        private readonly IMongoDBView<IdentityUser> _mongoDBView;
 
         public IdentityUserMongoDbService(IMongoDBView<IdentityUser> mongoDBView)
         {

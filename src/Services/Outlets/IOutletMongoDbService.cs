@@ -1,4 +1,5 @@
 using Weltetor.Wildcat.MongoDb.Abstractions;
+using Weltetor.Wildcat.MongoDb.Models.Outlets;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -11,4 +12,6 @@ public interface IOutletMongoDbService : IMongoDbService
 {
     Task<bool> AnyAsync(Guid outletId, CancellationToken cancellationToken);
     Task<bool> AnyAsync(Guid tenantId, Guid outletId, CancellationToken cancellationToken);
+    Task<Outlet> GetByIdAsync(Guid outletId, CancellationToken cancellationToken);
+    Task<IReadOnlyList<Outlet>> GetListByIdsAsync(List<Guid> outletIds, CancellationToken cancellationToken);
 }

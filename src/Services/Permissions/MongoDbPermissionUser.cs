@@ -4,8 +4,16 @@ using System.Text.Json.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using Weltetor.Wildcat.MongoDb.Migrations;
-using Weltetor.Wildcat.MongoDb.Services.Identity.Dtos;
-using Weltetor.Wildcat.MongoDb.Services.Identity.Events;
+using IdentityUser = Weltetor.Wildcat.MongoDb.Models.IdentityUsers.IdentityUser;
+using IdentityUserDeleted = Weltetor.Wildcat.MongoDb.Models.IdentityUsers.IdentityUser;
+using IdentityUserDisabled = Weltetor.Wildcat.MongoDb.Models.IdentityUsers.IdentityUser;
+using MongoDbAdminUser = Weltetor.Wildcat.MongoDb.Models.AdminUsers.AdminUser;
+using AdminUserDeleted = Weltetor.Wildcat.MongoDb.Models.AdminUsers.AdminUser;
+using MongoDbTenantUser = Weltetor.Wildcat.MongoDb.Models.TenantUsers.TenantUser;
+using TenantUserDeleted = Weltetor.Wildcat.MongoDb.Models.TenantUsers.TenantUser;
+using TenantUserDisabled = Weltetor.Wildcat.MongoDb.Models.TenantUsers.TenantUser;
+using TenantUserOutletDto = Weltetor.Wildcat.MongoDb.Models.TenantUsers.TenantUserOutlet;
+using TenantUserPermissionGroupDto = Weltetor.Wildcat.MongoDb.Models.TenantUsers.TenantUserPermissionGroup;
 using Weltetor.Wildcat.Shared.Databases;
 using Weltetor.Wildcat.Shared.Services.Permissions.Dtos;
 using Weltetor.Wildcat.Shared.ValueObjects;
@@ -13,7 +21,7 @@ using MongoDB.Bson;
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
-using Weltetor.Wildcat.MongoDb.Services.Outlets.Dtos;
+using MongoDbOutlet = Weltetor.Wildcat.MongoDb.Models.Outlets.Outlet;
 using MongoDB.Driver;
 
 namespace Weltetor.Wildcat.MongoDb.Services.Permissions;
@@ -80,7 +88,7 @@ public class MongoDbPermissionUser : PermissionUser
         // expectedVersion. If there is no record, no Version entry, or a string that does not
         // parse, the view is rebuilt.
         if (migrationData != null &&
-            migrationData.Data.TryGetPropertyValue(nameof(Database.Migrations.MigrationData.Version),
+            migrationData.Data.TryGetPropertyValue("Version",
                 out var versionString) &&
             Version.TryParse((string)versionString!, out var version) && version >= expectedVersion)
         {
@@ -389,10 +397,10 @@ public class MongoDbPermissionUser : PermissionUser
         migrationData.LastRunTime = DateTime.UtcNow;
         // Remove then Add so that Add does not throw when a Version key from an older run is
         // already present.
-        migrationData.Data.Remove(nameof(Database.Migrations.MigrationData.Version));
+        migrationData.Data.Remove("Version");
         // Stored as a string such as "1.2", because the check above reads it back with a string
         // cast and Version.TryParse.
-        migrationData.Data.Add(nameof(Database.Migrations.MigrationData.Version), expectedVersion.ToString());
+        migrationData.Data.Add("Version", expectedVersion.ToString());
 
         // The record is written only after the view was created. If creation throws, the old
         // version stays stored and the next run tries again.

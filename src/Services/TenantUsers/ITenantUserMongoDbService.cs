@@ -1,4 +1,5 @@
 using Weltetor.Wildcat.MongoDb.Abstractions;
+using Weltetor.Wildcat.MongoDb.Models.TenantUsers;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -10,4 +11,6 @@ public interface ITenantUserMongoDbService : IMongoDbService
     /// Reports whether a tenant user with this id exists.
     /// </summary>
     Task<bool> AnyAsync(Guid tenantUserId, CancellationToken cancellationToken);
+    Task<TenantUser> GetByIdAsync(Guid tenantUserId, CancellationToken cancellationToken);
+    Task<IReadOnlyList<TenantUser>> GetListByIdentityUserIdAsync(Guid identityUserId, CancellationToken cancellationToken);
 }

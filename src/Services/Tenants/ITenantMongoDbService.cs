@@ -1,4 +1,5 @@
 using Weltetor.Wildcat.MongoDb.Abstractions;
+using Weltetor.Wildcat.MongoDb.Models.Tenants;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -10,4 +11,6 @@ public interface ITenantMongoDbService : IMongoDbService
     /// Reports whether a tenant with this id exists.
     /// </summary>
     Task<bool> AnyAsync(Guid tenantId, CancellationToken cancellationToken);
+    Task<Tenant> GetByIdAsync(Guid tenantId, CancellationToken cancellationToken);
+    Task<IReadOnlyList<Tenant>> GetListByIdsAsync(List<Guid> tenantIds, CancellationToken cancellationToken);
 }

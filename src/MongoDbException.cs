@@ -1,0 +1,6 @@
+namespace Weltetor.Wildcat.MongoDb
+{
+    public class MongoDbException(string message) : Exception(message)
+    {
+    }
+}
