@@ -1,0 +1,6 @@
+namespace Weltetor.Wildcat.Shared.Enums;
+
+public enum AddressTypes
+{
+    Active
+}

@@ -1,0 +1,8 @@
+namespace Weltetor.Wildcat.Shared.Enums;
+
+public enum ConnectionTypes
+{
+    Wildcat,
+    Server,
+    WifiCloud
+}

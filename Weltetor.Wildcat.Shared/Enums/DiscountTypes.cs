@@ -1,0 +1,7 @@
+namespace Weltetor.Wildcat.Shared.Enums;
+
+public enum DiscountTypes
+{
+    Percent,
+    Value
+}

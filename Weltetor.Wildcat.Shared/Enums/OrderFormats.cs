@@ -1,0 +1,6 @@
+namespace Weltetor.Wildcat.Shared.Enums;
+
+[Flags]
+public enum OrderFormats
+{
+}

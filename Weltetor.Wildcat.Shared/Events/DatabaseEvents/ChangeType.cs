@@ -1,0 +1,5 @@
+namespace Weltetor.Wildcat.Shared.Events.DatabaseEvents;
+
+public enum ChangeType
+{
+}

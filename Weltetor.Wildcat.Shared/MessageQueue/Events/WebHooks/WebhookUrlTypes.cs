@@ -1,0 +1,5 @@
+namespace Weltetor.Wildcat.Shared.MessageQueue.Events.WebHooks;
+
+public enum WebhookUrlTypes
+{
+}

@@ -1,0 +1,5 @@
+namespace Weltetor.Wildcat.Shared.Models.Permissions;
+
+public enum PermissionClientSectionTypes
+{
+}

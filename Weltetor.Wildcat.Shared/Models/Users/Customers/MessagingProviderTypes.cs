@@ -1,0 +1,5 @@
+namespace Weltetor.Wildcat.Shared.Models.Users.Customers;
+
+public enum MessagingProviderTypes
+{
+}
