@@ -1,0 +1,5 @@
+namespace Weltetor.Wildcat.Shared.Dtos;
+
+public interface IVersionableDto
+{
+}

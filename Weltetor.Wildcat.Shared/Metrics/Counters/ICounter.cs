@@ -1,0 +1,6 @@
+namespace Weltetor.Wildcat.Shared.Metrics.Counters;
+
+public interface ICounter
+{
+    void Increase();
+}

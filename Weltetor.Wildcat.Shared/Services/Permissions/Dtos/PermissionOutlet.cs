@@ -1,0 +1,3 @@
+namespace Weltetor.Wildcat.Shared.Services.Permissions.Dtos;
+
+public record PermissionOutlet(Guid Id, Guid TenantId);

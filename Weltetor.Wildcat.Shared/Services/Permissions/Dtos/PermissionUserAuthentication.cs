@@ -1,0 +1,5 @@
+namespace Weltetor.Wildcat.Shared.Services.Permissions.Dtos;
+
+public class PermissionUserAuthentication
+{
+}
