@@ -1,0 +1,5 @@
+namespace Weltetor.Wildcat.Shared.ValueObjects;
+
+public record TaxValue;
+
+public record UsedTax;
