@@ -27,7 +27,7 @@ internal class DecimalSerializerNullable : SerializerBase<decimal?>, IMongoDbTyp
         if (bsonType == BsonType.String && decimal.TryParse(context.Reader.ReadString(), out var strValue))
             return strValue;
         if (bsonType == BsonType.Decimal128)
-            return context.Reader.ReadDecimal128().ToDecimal();
+            return Decimal128.ToDecimal(context.Reader.ReadDecimal128());
         // The explicit double-to-decimal cast throws OverflowException for NaN, infinities or
         // magnitudes beyond the decimal range.
         if (bsonType == BsonType.Double)

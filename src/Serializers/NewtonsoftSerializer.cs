@@ -40,6 +40,8 @@ internal class NewtonsoftSerializer<T> : SerializerBase<T>, IBsonDocumentSeriali
         WriteJToken(context, token);
     }
 
+    public override T Deserialize(BsonDeserializationContext context, BsonDeserializationArgs args) => ReadJToken(context.Reader) as T;
+
     public bool TryGetMemberSerializationInfo(string memberName, out BsonSerializationInfo serializationInfo)
     {
         // JSON members are only known at runtime, so no static member info is offered. Paths are
