@@ -132,7 +132,8 @@ public class MongoDbTypeSerializationProvider : IBsonSerializationProvider
             {
                 if (property.GetIndexParameters().Length > 0 || property.GetMethod == null)
                     continue;
-                if (property.GetIsJsonIgnored())
+                // A property that hides or overrides a base one is stored through the base class map.
+                if (property.GetIsJsonIgnored() || type.BaseType?.GetProperties().Any(p => p.Name == property.Name) == true)
                     classMap.UnmapMember(property);
                 else
                     (classMap.GetMemberMap(property.Name) ?? classMap.MapMember(property)).SetElementName(property.GetJsonPropertyName());
@@ -147,12 +148,21 @@ public class MongoDbTypeSerializationProvider : IBsonSerializationProvider
             if (constructor == null || constructor.GetParameters().Length == 0)
                 return;
 
-            var properties = type.GetProperties(BindingFlags.Public | BindingFlags.Instance);
-            var names = constructor.GetParameters()
-                .Select(p => properties.FirstOrDefault(i => string.Equals(i.Name, p.Name, StringComparison.OrdinalIgnoreCase))?.Name)
-                .ToArray();
-            if (names.All(n => n != null))
-                classMap.MapConstructor(constructor, names!);
+            var arguments = constructor.GetParameters().Select(p => GetStoredProperty(type, p.Name!)).ToArray();
+            if (arguments.All(a => a != null))
+                classMap.MapConstructor(constructor).SetArguments(arguments!);
+        }
+
+        /// <summary>
+        /// The property of that name (any case) declared furthest down the base types, the one stored.
+        /// </summary>
+        private static PropertyInfo? GetStoredProperty(Type? type, string name)
+        {
+            PropertyInfo? found = null;
+            for (; type != null; type = type.BaseType)
+                found = type.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(i => string.Equals(i.Name, name, StringComparison.OrdinalIgnoreCase)) ?? found;
+            return found;
         }
     }
 }
