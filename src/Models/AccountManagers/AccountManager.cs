@@ -21,4 +21,13 @@ public partial class AccountManager : IArchiveModel, ICacheableDto, IVersionable
         // AdminUserId is optional, so an account manager may exist with only a seller reference.
         AdminUserId = adminUserId;
     }
+
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
+    public Guid Id { get; }
+    public DateTime Created { get; }
+    public DateTime Modified { get; }
+    public Guid SellerId { get; }
+    public Guid? AdminUserId { get; }
 }

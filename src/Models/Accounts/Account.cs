@@ -8,7 +8,7 @@ using Weltetor.Wildcat.Shared.Dtos;
 /// <inheritdoc cref="IArchiveModel" />
 /// <inheritdoc cref="ICacheableDto" />
 /// <inheritdoc cref="IVersionableDto" />
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Account", Version = "1.0")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Account", Version = "1.1")]
 public partial class Account : IArchiveModel
 {
     /// <summary>
@@ -46,4 +46,16 @@ public partial class Account : IArchiveModel
         // refer to it by id.
         this.Deleted = deleted;
     }
+
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
+    public Guid Id { get; }
+    public Guid TenantId { get; }
+    public DateTime Created { get; }
+    public DateTime Modified { get; }
+    public string Name { get; }
+    public string Number { get; }
+    public string Description { get; }
+    public DateTime? Deleted { get; }
 }

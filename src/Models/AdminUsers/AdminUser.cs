@@ -10,7 +10,7 @@ using Weltetor.Wildcat.Shared.ValueObjects;
 /// <inheritdoc cref="IArchiveModel" />
 /// <inheritdoc cref="ICacheableDto" />
 /// <inheritdoc cref="IVersionableDto" />
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "AdminUser", Version = "1.0")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "AdminUser", Version = "1.1")]
 public partial class AdminUser : IArchiveModel
 {
     /// <summary>
@@ -44,4 +44,15 @@ public partial class AdminUser : IArchiveModel
         this.Created = created;
         this.Deleted = deleted;
     }
+
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
+    public Guid Id { get; }
+    public Guid IdentityUserId { get; }
+    public EmailAddress Email { get; }
+    public PersonalName Name { get; }
+    public AdminRoles Role { get; }
+    public DateTime Created { get; }
+    public DateTime? Deleted { get; }
 }

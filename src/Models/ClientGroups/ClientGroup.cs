@@ -8,7 +8,7 @@ using Weltetor.Wildcat.Shared.Dtos;
 /// <inheritdoc cref="IArchiveModel" />
 /// <inheritdoc cref="ICacheableDto" />
 /// <inheritdoc cref="IVersionableDto" />
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "ClientGroup", Version = "1.0")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "ClientGroup", Version = "1.1")]
 public partial class ClientGroup : IArchiveModel
 {
     /// <summary>
@@ -61,4 +61,21 @@ public partial class ClientGroup : IArchiveModel
         this.Custom4 = custom4;
         this.Custom5 = custom5;
     }
+
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
+    public Guid Id { get; }
+    public DateTime Created { get; }
+    public DateTime Modified { get; }
+    public Guid OutletId { get; }
+    public string Name { get; }
+    public string CostCenter { get; }
+    public string Project { get; }
+    public DateTime? Deleted { get; }
+    public string Custom1 { get; }
+    public string Custom2 { get; }
+    public string Custom3 { get; }
+    public string Custom4 { get; }
+    public string Custom5 { get; }
 }

@@ -10,7 +10,7 @@ using Weltetor.Wildcat.Shared.ValueObjects;
 /// <inheritdoc cref="IArchiveModel" />
 /// <inheritdoc cref="ICacheableDto" />
 /// <inheritdoc cref="IVersionableDto" />
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Company", Version = "1.2")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Company", Version = "1.5")]
 public partial class Company : IArchiveModel
 {
     /// <summary>
@@ -63,7 +63,13 @@ public partial class Company : IArchiveModel
         bool allowFreeDelivery,
         string gLN,
         string companyReference,
-        InvoiceOrderTypes? defaultInvoiceOrderType)
+        InvoiceOrderTypes? defaultInvoiceOrderType,
+        long? invoiceCount,
+        Money? totalSpent,
+        DateTime? lastOrderedAt,
+        List<CompanyOrderFormatCount>? orderFormatCounts,
+        List<CompanyGuestGroup>? guestGroups,
+        Guid? menuTreeId)
     {
         // The parameter order differs from the other records, with tenantId first. Any positional
         // call must follow this exact order.
@@ -97,5 +103,46 @@ public partial class Company : IArchiveModel
         this.GLN = gLN;
         this.CompanyReference = companyReference;
         this.DefaultInvoiceOrderType = defaultInvoiceOrderType;
+        InvoiceCount = invoiceCount;
+        // TotalSpent, InvoiceCount and LastOrderedAt are taken as given; no totals are recomputed
+        // from orders at construction.
+        TotalSpent = totalSpent;
+        LastOrderedAt = lastOrderedAt;
+        OrderFormatCounts = orderFormatCounts;
+        GuestGroups = guestGroups;
+        MenuTreeId = menuTreeId;
     }
+
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
+    public Guid TenantId { get; }
+    public Guid Id { get; }
+    public string Name { get; }
+    public string BusinessNumber { get; }
+    public EmailAddress InvoiceEmail { get; }
+    public string EmailDomain { get; }
+    public string DefaultInvoiceReferenceNote { get; }
+    public Guid? OriginatingOutletId { get; }
+    public IntegrationTypes? OriginatingIntegrationType { get; }
+    public List<CompanyAddress> Addresses { get; }
+    public string CountryCode { get; }
+    public string PhoneNumber { get; }
+    public DateTime Created { get; }
+    public DateTime Modified { get; }
+    public CompanyApprovalStatuses Status { get; }
+    public bool IsDeleted { get; }
+    public List<CompanyIntegration> Integrations { get; }
+    public List<CompanyMember> Members { get; }
+    public DateTime? Deleted { get; }
+    public bool AllowFreeDelivery { get; }
+    public string GLN { get; }
+    public string CompanyReference { get; }
+    public InvoiceOrderTypes? DefaultInvoiceOrderType { get; }
+    public long? InvoiceCount { get; }
+    public Money? TotalSpent { get; }
+    public DateTime? LastOrderedAt { get; }
+    public List<CompanyOrderFormatCount>? OrderFormatCounts { get; }
+    public List<CompanyGuestGroup>? GuestGroups { get; }
+    public Guid? MenuTreeId { get; }
 }

@@ -10,7 +10,7 @@ using Weltetor.Wildcat.Shared.ValueObjects;
 /// <inheritdoc cref="IArchiveModel" />
 /// <inheritdoc cref="ICacheableDto" />
 /// <inheritdoc cref="IVersionableDto" />
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Customer", Version = "1.0")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Customer", Version = "1.1")]
 public partial class Customer : IArchiveModel
 {
     /// <summary>
@@ -51,7 +51,8 @@ public partial class Customer : IArchiveModel
         Guid? saleSourceId,
         IEnumerable<CustomerAddress> addresses,
         IEnumerable<CustomerMessagingProvider> messagingProviders,
-        IEnumerable<CustomerSaleAllTime> saleAllTime)
+        IEnumerable<CustomerSaleAllTime> saleAllTime,
+        List<CustomerGuestGroup>? guestGroups)
     {
         // dateOfBirth is a non-nullable DateTime. An absent birth date from storage becomes
         // DateTime.MinValue, not null.
@@ -75,5 +76,30 @@ public partial class Customer : IArchiveModel
         this.Addresses = addresses?.ToList() ?? [];
         this.MessagingProviders = messagingProviders?.ToList() ?? [];
         this.SaleAllTime = saleAllTime?.ToList() ?? [];
+        // Unlike the three lists above, guestGroups is stored as passed, so a null here stays
+        // null.
+        GuestGroups = guestGroups;
     }
+
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
+    public Guid Id { get; }
+    public DateTime Created { get; }
+    public DateTime Modified { get; }
+    public Guid IdentityUserId { get; }
+    public PersonalName Name { get; }
+    public EmailAddress Email { get; }
+    public LanguageCode LanguageCode { get; }
+    public string TelephoneNumber { get; }
+    public DateTime DateOfBirth { get; }
+    public GenderTypes Gender { get; }
+    public DateTime? Deleted { get; }
+    public DateTime? Disabled { get; }
+    public bool CompanyCustomer { get; }
+    public Guid? SaleSourceId { get; }
+    public IEnumerable<CustomerAddress> Addresses { get; }
+    public IEnumerable<CustomerMessagingProvider> MessagingProviders { get; }
+    public IEnumerable<CustomerSaleAllTime> SaleAllTime { get; }
+    public List<CustomerGuestGroup>? GuestGroups { get; }
 }

@@ -13,8 +13,7 @@ namespace Weltetor.Wildcat.MongoDb.Models.Discounts;
 /// Stored in the Discount collection at model version 1.1. A set Deleted date archives the discount
 /// without removing it.
 /// </summary>
-[DatabaseModelProperties(DatabaseType.MongoDb, Version = "1.1", CollectionName = "Discount")]
-public class Discount : IArchiveModel
+public partial class Discount : IArchiveModel
 {
     /// <summary>
     /// Discount identifier.
@@ -95,36 +94,4 @@ public class Discount : IArchiveModel
     /// Date and time model was archived and considered deleted.
     /// </summary>    
     public DateTime? Deleted { get; }
-
-
-    /// <summary>
-    /// Parameters bind by name. The validity period, weekdays and time window are stored together,
-    /// and nothing here checks them against each other.
-    /// </summary>
-    [JsonConstructor]
-    public Discount(Guid id, DateTime created, DateTime modified, Guid tenantId, string name, string code, bool allowMultipleUses, DiscountTypes type, OrderFormats orderFormats, TPeriod validPeriod, DayOfWeekTypes validDayOfWeek, TTimePeriod validTimePeriod, decimal? allValue, DiscountAvailabilities availabilities, IReadOnlyCollection<DiscountProduct> products, IReadOnlyCollection<DiscountProductGroup> productGroups, IReadOnlyCollection<Guid> outlets, IReadOnlyCollection<DiscountCustomer> customers, DateTime? deleted)
-    {
-        Id = id;
-        Created = created;
-        Modified = modified;
-        TenantId = tenantId;
-        Name = name;
-        Code = code;
-        AllowMultipleUses = allowMultipleUses;
-        Type = type;
-        OrderFormats = orderFormats;
-        ValidPeriod = validPeriod;
-        ValidDayOfWeek = validDayOfWeek;
-        ValidTimePeriod = validTimePeriod;
-        // AllValue applies to all products. Per-product and per-group values are kept alongside
-        // it, and no precedence is decided here.
-        AllValue = allValue;
-        Availabilities = availabilities;
-        Products = products;
-        ProductGroups = productGroups;
-        // Outlets holds outlet ids only. The collections are stored as given and may be null.
-        Outlets = outlets;
-        Customers = customers;
-        Deleted = deleted;
-    }
 }

@@ -11,7 +11,7 @@ using Weltetor.Wildcat.Shared.ValueObjects;
 /// <inheritdoc cref="IArchiveModel" />
 /// <inheritdoc cref="ICacheableDto" />
 /// <inheritdoc cref="IVersionableDto" />
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Discount", Version = "1.0")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Discount", Version = "1.1")]
 public partial class Discount : IArchiveModel
 {
     /// <summary>
@@ -82,4 +82,7 @@ public partial class Discount : IArchiveModel
         this.Customers = customers;
         this.Deleted = deleted;
     }
+
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
 }

@@ -12,8 +12,7 @@ namespace Weltetor.Wildcat.MongoDb.Models.Fees;
 /// Stored in the Fee collection at model version 1.1. The amount includes tax, and the tax
 /// breakdown is kept in Taxes.
 /// </summary>
-[DatabaseModelProperties(DatabaseType.MongoDb, Version = "1.1", CollectionName = "Fee")]
-public class Fee: IArchiveModel
+public partial class Fee: IArchiveModel
 {
     /// <summary>
     /// Fee identifier.
@@ -57,86 +56,4 @@ public class Fee: IArchiveModel
     /// <seealso cref="FeeOutletSettings"/>
     /// </summary>
     public IReadOnlyCollection<FeeOutletSettings> OutletSettings { get; }
-
-
-    /// <summary>
-    /// Parameters bind by name for System.Text.Json. The collections may be null in older
-    /// documents, which the account lookups below allow for.
-    /// </summary>
-    [JsonConstructor]
-    public Fee(Guid id, DateTime created, DateTime modified, Guid tenantId, string name, Money amountInclTax, SortPosition position, DateTime? deleted, IReadOnlyCollection<FeeTax> taxes, IReadOnlyCollection<FeeOutletSettings> outletSettings)
-    {
-        Id = id;
-        Created = created;
-        Modified = modified;
-        TenantId = tenantId;
-        Name = name;
-        AmountInclTax = amountInclTax;
-        Position = position;
-        Deleted = deleted;
-        Taxes = taxes;
-        OutletSettings = outletSettings;
-    }
-
-
-    /// <summary>
-    /// Find account id from fee outlet settings.
-    /// </summary>
-    /// <param name="outletId">Outlet id.</param>
-    /// <returns></returns>
-    public Guid? GetAccountId(Guid outletId)
-    {
-        // Missing outlet settings mean no account, returned as null and not thrown.
-        if (OutletSettings == null)
-            return null;
-
-        // The first matching setting wins, so a later duplicate entry for the same outlet is never
-        // used here.
-        var outletSettingItem = OutletSettings.FirstOrDefault(settings => settings.OutletId == outletId);
-
-        return outletSettingItem?.AccountId;
-    }
-
-
-    /// <summary>
-    /// Find all account ids for the fee settings
-    /// </summary>
-    /// <returns></returns>
-    public HashSet<Guid> GetAccountIds()
-    {
-        // Always returns a set, empty when there are no settings.
-        if (OutletSettings == null)
-            return new HashSet<Guid>();
-
-        var accounts = new HashSet<Guid>();
-        // Entries without an account are skipped. The set removes duplicates, so accounts A, A and
-        // B give {A, B}.
-        foreach (var feeOutletSettings in OutletSettings)
-            if (feeOutletSettings.AccountId.HasValue)
-                accounts.Add(feeOutletSettings.AccountId.Value);
-
-        return accounts;
-    }
-
-
-    /// <summary>
-    /// Find all account ids for outletId in the fee settings
-    /// </summary>
-    /// <returns></returns>
-    public HashSet<Guid> GetAccountIds(Guid outletId)
-    {
-        if (OutletSettings == null)
-            return new HashSet<Guid>();
-
-        var accounts = new HashSet<Guid>();
-        // Collects every setting for the outlet, not just the first, so it can return more than
-        // GetAccountId does.
-        var feeOutletSettings = OutletSettings.Where(settings => settings.OutletId == outletId);
-
-        foreach (var outletSetting in feeOutletSettings)
-            if (outletSetting.AccountId.HasValue)
-                accounts.Add(outletSetting.AccountId.Value);
-
-        return accounts;
-    }
 }

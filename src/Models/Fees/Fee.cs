@@ -9,7 +9,7 @@ using Weltetor.Wildcat.Shared.ValueObjects;
 /// <inheritdoc cref="IArchiveModel" />
 /// <inheritdoc cref="ICacheableDto" />
 /// <inheritdoc cref="IVersionableDto" />
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Fee", Version = "1.0")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Fee", Version = "1.1")]
 public partial class Fee : IArchiveModel
 {
     /// <summary>
@@ -120,4 +120,7 @@ public partial class Fee : IArchiveModel
 
         return accountIds;
     }
+
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
 }

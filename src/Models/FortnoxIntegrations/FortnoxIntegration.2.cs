@@ -6,11 +6,10 @@ using System.Text.Json.Serialization;
 namespace Weltetor.Wildcat.MongoDb.Models.FortnoxIntegrations;
 
 /// <summary>
-/// Stored in the FortnoxIntegration collection at model version 1.0. Only VoucherSeries is
+/// Stored in the FortnoxIntegration collection at model version 1.1. Only VoucherSeries is
 /// settable, so it alone can change after construction.
 /// </summary>
-[DatabaseModelProperties(DatabaseType.MongoDb, Version = "1.0", CollectionName = "FortnoxIntegration")]
-public class FortnoxIntegration : IArchiveModel
+public partial class FortnoxIntegration : IArchiveModel
 {
     /// <summary>
     /// Fortnox integration identifier.
@@ -64,27 +63,4 @@ public class FortnoxIntegration : IArchiveModel
     /// Controls if duplicate customers are allowed in Fortnox.
     /// </summary>   
     public bool SyncDuplicateCustomers { get; }
-
-
-    /// <summary>
-    /// Parameters bind by name, so the order in which fields are assigned does not matter. A null
-    /// CreateOrder means the option was never set.
-    /// </summary>
-    [JsonConstructor]
-    public FortnoxIntegration(Guid id, DateTime created, DateTime modified, Guid tenantId, Guid outletId, bool syncCustomers, bool syncZReports, bool syncInvoices, string voucherSeries, bool? createOrder, string administrativeEmail, bool sendSupportEmail, bool syncDuplicateCustomers)
-    {
-        Id = id;
-        Created = created;
-        Modified = modified;
-        TenantId = tenantId;
-        OutletId = outletId;
-        SyncCustomers = syncCustomers;
-        SyncZReports = syncZReports;
-        VoucherSeries = voucherSeries;
-        SyncInvoices = syncInvoices;
-        CreateOrder = createOrder;
-        AdministrativeEmail = administrativeEmail;
-        SendSupportEmail = sendSupportEmail;
-        SyncDuplicateCustomers = syncDuplicateCustomers;
-    }
 }

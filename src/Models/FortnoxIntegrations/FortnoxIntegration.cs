@@ -37,6 +37,7 @@ public partial class FortnoxIntegration : IArchiveModel
         bool syncZReports,
         bool syncInvoices,
         string voucherSeries,
+        bool? createOrder,
         string administrativeEmail,
         bool sendSupportEmail,
         bool syncDuplicateCustomers)
@@ -54,8 +55,12 @@ public partial class FortnoxIntegration : IArchiveModel
         // goes to its own property, and voucherSeries and administrativeEmail are not validated.
         this.VoucherSeries = voucherSeries;
         this.SyncInvoices = syncInvoices;
+        CreateOrder = createOrder;
         this.AdministrativeEmail = administrativeEmail;
         this.SendSupportEmail = sendSupportEmail;
         this.SyncDuplicateCustomers = syncDuplicateCustomers;
     }
+
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
 }

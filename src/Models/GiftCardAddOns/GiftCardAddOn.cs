@@ -65,4 +65,22 @@ public partial class GiftCardAddOn : IArchiveModel
         this.PredefinedAmounts = predefinedAmounts ?? new List<decimal>();
         this.AllowSMSSharing = allowSMSSharing;
     }
+
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
+    public Guid Id { get; }
+    public DateTime Created { get; }
+    public DateTime Modified { get; }
+    public Guid TenantId { get; }
+    public Guid? OutletId { get; }
+    public bool IsActive { get; }
+    public IntegrationTypes IntegrationType { get; }
+    public bool SellGiftCardsInPos { get; }
+    public bool SellGiftCardsOnline { get; }
+    public int GiftCardValidityPeriod { get; }
+    public Guid? OverdueGiftCardAccountId { get; }
+    public Guid? BannerImage { get; }
+    public IReadOnlyCollection<decimal> PredefinedAmounts { get; }
+    public bool AllowSMSSharing { get; }
 }

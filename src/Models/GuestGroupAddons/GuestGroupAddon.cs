@@ -13,6 +13,8 @@ namespace Weltetor.Wildcat.MongoDb.Models.GuestGroupAddons;
 [DatabaseModelProperties(DatabaseType.MongoDb, Version = "1.0", CollectionName = "GuestGroupAddon")]
 public class GuestGroupAddon : IArchiveModel
 {
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
     /// <summary>
     /// Guest group add-on identifier.
     /// </summary>    

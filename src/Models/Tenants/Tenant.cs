@@ -7,7 +7,7 @@ using System.Text.Json.Serialization;
 
 namespace Weltetor.Wildcat.MongoDb.Models.Tenants;
 
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Tenant", Version = "1.0")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Tenant", Version = "1.1")]
 public partial class Tenant : IArchiveModel, ICacheableDto, IVersionableDto
 {
     /// <summary>
@@ -104,4 +104,49 @@ public partial class Tenant : IArchiveModel, ICacheableDto, IVersionableDto
         DisableKwickReceiptSending = disableKwickReceiptSending;
         CountryCode = countryCode;
     }
+
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
+    public Guid Id { get; }
+    public DateTime Created { get; }
+    public DateTime Modified { get; }
+    public string Name { get; }
+    public CurrencyCode Currency { get; }
+    public ShareableTypes ShareableTypes { get; }
+    public TenantTypes Type { get; }
+    public DateTime? Disabled { get; }
+    public DateTime? Deleted { get; }
+    public bool HasFlexibleTaxRate { get; }
+    public bool UseCentralControlUnit { get; }
+    public string OrderReceiptEmailTemplateId { get; }
+    public string PaymentFailedEmailTemplateId { get; }
+    public string RefundSuccessEmailTemplateId { get; }
+    public string OrderReceiptCopyEmailTemplateId { get; }
+    public string InvoicingIntegrationFailedEmailTemplateId { get; }
+    public string InvoicingIntegrationFailedSupportEmailTemplateId { get; }
+    public string AutomateZReportEmailEmailTemplateId { get; }
+    public string CompanyOrderWebInvoicingPendingEmailTemplateId { get; }
+    public string CompanyOrderWebInvoicingApprovedEmailTemplateId { get; }
+    public string RevenueSummaryEmailEmailTemplateId { get; }
+    public string GiftCardShareEmailTemplateId { get; }
+    public string CustomerWelcomeEmailTemplateId { get; }
+    public string CompanyMemberInvitationEmailTemplateId { get; }
+    public string PreOrderLinkEmailTemplateId { get; }
+    public string GroupPreOrderApprovedEmailTemplateId { get; }
+    public string GroupPreOrderCanceledEmailTemplateId { get; }
+    public bool IsAvailableForStressTest { get; }
+    public int? PreOrderMaximumAttendeeCount { get; }
+    public bool AutomaticallySendPreOrderLinksToHost { get; }
+    public bool AutomaticallyConfirmPreOrders { get; }
+    public bool AutomaticallyAcceptPreOrders { get; }
+    public string CustomAOWUrl { get; }
+    public string WoltIntegrationWebhookClientSecret { get; }
+    public string WoltIntegrationWebhookId { get; }
+    public string IdentityEmailVerificationEmailTemplateId { get; }
+    public string DeliverByOutletReminderEmailEmailTemplateId { get; }
+    public string WebhookFailedEmailTemplateId { get; }
+    public bool DisableTabTechReceiptSending { get; }
+    public bool DisableKwickReceiptSending { get; }
+    public string CountryCode { get; }
 }
