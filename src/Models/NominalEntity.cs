@@ -9,8 +9,11 @@ namespace Weltetor.Wildcat.MongoDb.Models;
 /// Bare archive record carrying only identity, version and timestamps.
 /// </summary>
 [DatabaseModelProperties(DatabaseType.MongoDb)]
-internal class NominalEntity : IArchiveModel
+internal partial class NominalEntity : IArchiveModel
 {
+	/// <inheritdoc />
+	public IArchiveMetadata? ArchiveMetadata { get; set; }
+
     /// <summary>
     /// Id is set only through this constructor so deserialised records keep the stored identity.
     /// </summary>

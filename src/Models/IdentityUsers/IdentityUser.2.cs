@@ -11,8 +11,7 @@ namespace Weltetor.Wildcat.MongoDb.Models.IdentityUsers;
 /// Stored in the IdentityUser collection at model version 1.1. Deleted and Disabled are both
 /// nullable timestamps, and a null value means not deleted or not disabled.
 /// </summary>
-[DatabaseModelProperties(DatabaseType.MongoDb, Version = "1.1", CollectionName = "IdentityUser")]
-public class IdentityUser : IArchiveModel
+public partial class IdentityUser : IArchiveModel
 {
     /// <summary>
     /// Identity user identifier.
@@ -59,27 +58,4 @@ public class IdentityUser : IArchiveModel
     /// <seealso cref="IdentityUserAuthentication"/>
     /// </summary>
     public IReadOnlyCollection<IdentityUserAuthentication> Authentications { get; }
-
-
-    /// <summary>
-    /// Parameters bind by name when read from the database. The verification token and its expiry
-    /// are stored as given, and expiry is not checked here.
-    /// </summary>
-    [JsonConstructor]
-    public IdentityUser(Guid id, DateTime created, DateTime modified, PersonalName name, EmailAddress email, bool emailVerified, string verificationToken, DateTime? tokenExpiryTime, DateTime? deleted, DateTime? disabled, IReadOnlyCollection<IdentityUserAuthentication> authentications)
-    {
-        Id = id;
-        Created = created;
-        Modified = modified;
-        Name = name;
-        Email = email;
-        EmailVerified = emailVerified;
-        VerificationToken = verificationToken;
-        // A null expiry means no expiry is recorded. Whether the token is still usable is decided
-        // elsewhere.
-        TokenExpiryTime = tokenExpiryTime;
-        Deleted = deleted;
-        Disabled = disabled;
-        Authentications = authentications;
-    }
 }

@@ -9,9 +9,12 @@ using Weltetor.Wildcat.Shared.ValueObjects;
 /// <inheritdoc cref="IArchiveModel" />
 /// <inheritdoc cref="ICacheableDto" />
 /// <inheritdoc cref="IVersionableDto" />
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "IdentityUser", Version = "1.0")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "IdentityUser", Version = "1.1")]
 public partial class IdentityUser : IArchiveModel
 {
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
     /// <summary>
     /// Initializes a new instance of the <see cref="IdentityUser"/> class.
     /// </summary>

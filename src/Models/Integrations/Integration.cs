@@ -14,6 +14,9 @@ using Weltetor.Wildcat.Shared.Enums;
 [DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Integration", Version = "1.2")]
 public partial class Integration : IArchiveModel
 {
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
     /// <summary>
     /// Initializes a new instance of the <see cref="Integration"/> class.
     /// </summary>

@@ -11,8 +11,7 @@ namespace Weltetor.Wildcat.MongoDb.Models.OutletClients;
 /// Stored in the OutletClient collection at model version 1.1. A client belongs to exactly one
 /// outlet, while its group and POS printer are optional.
 /// </summary>
-[DatabaseModelProperties(DatabaseType.MongoDb, Version = "1.1", CollectionName = "OutletClient")]
-public class OutletClient: IArchiveModel
+public partial class OutletClient: IArchiveModel
 {
     /// <summary>
     /// Outlet client identifier.
@@ -63,28 +62,4 @@ public class OutletClient: IArchiveModel
     /// Sub client type connected to outlet client.
     /// </summary>
     public SubClientTypes SubClientType { get; }
-
-
-    /// <summary>
-    /// Parameters bind by name. ClientKey is kept exactly as given, with no hashing or
-    /// normalisation here.
-    /// </summary>
-    [JsonConstructor]
-    public OutletClient(Guid id, DateTime created, DateTime modified, Guid outletId, string name, Guid? outletClientGroupId, ClientTypes outletClientType, string clientKey, DateTime? deleted, IReadOnlyCollection<DiscoveredPrinter> discoveredPrinters, Guid? posPrinterId, SubClientTypes subClientType)
-    {
-        Id = id;
-        Created = created;
-        Modified = modified;
-        OutletId = outletId;
-        Name = name;
-        OutletClientGroupId = outletClientGroupId;
-        OutletClientType = outletClientType;
-        ClientKey = clientKey;
-        Deleted = deleted;
-        // The discovered printers list is stored as given and is separate from PosPrinterId, the
-        // one printer actually attached.
-        DiscoveredPrinters = discoveredPrinters;
-        PosPrinterId = posPrinterId;
-        SubClientType = subClientType;
-    }
 }

@@ -12,6 +12,9 @@ using Weltetor.Wildcat.Shared.Enums;
 [DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "OutletClient", Version = "1.1")]
 public partial class OutletClient : IArchiveModel
 {
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
     /// <summary>
     /// Initializes a new instance of the <see cref="OutletClient"/> class.
     /// </summary>

@@ -1,7 +1,7 @@
-using Weltetor.Wildcat.Domain.Abstractions.Databases;
+using Weltetor.Wildcat.Shared.Databases;
 using System.Text.Json.Serialization;
-using Weltetor.Wildcat.Domain.Abstractions.Enums;
-using Weltetor.Wildcat.Domain.Abstractions.ValueObjects;
+using Weltetor.Wildcat.Shared.Enums;
+using Weltetor.Wildcat.Shared.ValueObjects;
 using Weltetor.Wildcat.MongoDb.Abstractions;
 
 namespace Weltetor.Wildcat.MongoDb.Models.Outlets;
@@ -9,6 +9,9 @@ namespace Weltetor.Wildcat.MongoDb.Models.Outlets;
 [DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Outlet", Version = "1.1")]
 public partial class Outlet : IArchiveModel
 {
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
     /// <summary>
     /// Collection version 1.1. Opening hours, fees, settings and other collections are not nullable
     /// in the signature, but nothing here rejects null. AutoAcceptOrderModes and
@@ -106,4 +109,47 @@ public partial class Outlet : IArchiveModel
         this.OrderFormatSettings = orderFormatSettings;
         this.Settings = settings;
     }
+
+    public Guid Id { get; }
+    public Guid TenantId { get; }
+    public DateTime Created { get; }
+    public DateTime Modified { get; }
+    public string Name { get; }
+    public string TimeZoneId { get; }
+    public IReadOnlyCollection<OpeningHours> OpeningHours { get; }
+    public DateTime? Disabled { get; }
+    public DateTime? Deleted { get; }
+    public string LegalName { get; }
+    public Address Address { get; }
+    public string TelephoneNumber { get; }
+    public string BusinessNumber { get; }
+    public OutletOptions Options { get; }
+    public string UrlSlug { get; }
+    public TimeOnly AutoOrderVoucherBasisTime { get; }
+    public bool GenerateAutoOrderVoucherBasis { get; }
+    public VoucherTracking VoucherTracking { get; }
+    public string VerificationSeries { get; }
+    public TipSettings TipSettings { get; }
+    public EmailAddress? Email { get; }
+    public Guid? LogoId { get; }
+    public string Color { get; }
+    public string SmsSenderId { get; }
+    public string LanguageCode { get; }
+    public Guid? HeaderImageId { get; }
+    public Guid? AccountManagerId { get; }
+    public AdyenPaymentSettings PaymentSettings { get; }
+    public bool ShowAvailableProductsFromOtherOrderFormats { get; }
+    public bool Available { get; }
+    public int AutoAcceptOrderModes { get; }
+    public OrderFormats SupportedOrderFormats { get; }
+    public OrderFormats DisabledOrderFormats { get; }
+    public int BlockedVisibilities { get; }
+    public DateTime? LastOrderFromCheckout { get; }
+    public DateTime? LastOrderFromCheck { get; }
+    public Geofence DeliveryArea { get; }
+    public IReadOnlyCollection<OutletCuisine> Cuisines { get; }
+    public IReadOnlyCollection<OutletFee> Fees { get; }
+    public IReadOnlyCollection<OrderDeclineReason> DeclineReasons { get; }
+    public IReadOnlyCollection<OutletOrderFormatSettings> OrderFormatSettings { get; }
+    public IReadOnlyCollection<OutletSettings> Settings { get; }
 }

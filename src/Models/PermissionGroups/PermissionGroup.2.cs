@@ -11,8 +11,7 @@ namespace Weltetor.Wildcat.MongoDb.Models.PermissionGroups;
 /// Stored in the PermissionGroup collection at model version 1.1. The group is tenant-scoped and
 /// holds references to permissions, not copies of them.
 /// </summary>
-[DatabaseModelProperties(DatabaseType.MongoDb, Version = "1.1", CollectionName = "PermissionGroup")]
-public class PermissionGroup: IArchiveModel
+public partial class PermissionGroup: IArchiveModel
 {
     /// <summary>
     /// Permission group identifier.
@@ -42,23 +41,4 @@ public class PermissionGroup: IArchiveModel
     /// List of permission identifiers connected to the permission group.
     /// </summary>
     public IReadOnlyCollection<Guid> Permissions { get; }
-
-
-    /// <summary>
-    /// Permissions holds Permission ids only. Renaming or removing a Permission does not touch this
-    /// list.
-    /// </summary>
-    [JsonConstructor]
-    public PermissionGroup(Guid id, DateTime created, DateTime modified, Guid tenantId, string name, PermissionGroupTypes type, IReadOnlyCollection<Guid> permissions)
-    {
-        Id = id;
-        Created = created;
-        Modified = modified;
-        TenantId = tenantId;
-        Name = name;
-        Type = type;
-        // The collection is stored as given. Nothing here removes duplicate ids or checks that
-        // each id exists.
-        Permissions = permissions;
-    }
 }

@@ -10,8 +10,7 @@ namespace Weltetor.Wildcat.MongoDb.Models.Permissions;
 /// Stored in the Permission collection at model version 1.1. Permission has no TenantId and no
 /// Deleted field, so permissions are not scoped to a tenant.
 /// </summary>
-[DatabaseModelProperties(DatabaseType.MongoDb, Version = "1.1", CollectionName = "Permission")]
-public class Permission: IArchiveModel
+public partial class Permission: IArchiveModel
 {
     /// <summary>
     /// Permission identifier.
@@ -37,20 +36,4 @@ public class Permission: IArchiveModel
     /// Section permission is connected to.
     /// </summary>
     public PermissionClientSectionTypes ClientSectionType { get; }
-
-
-    /// <summary>
-    /// Parameter names must match the property names for System.Text.Json binding. ClientType and
-    /// ClientSectionType together place the permission within an application.
-    /// </summary>
-    [JsonConstructor]
-    public Permission(Guid id, DateTime created, DateTime modified, string name, PermissionClientTypes clientType, PermissionClientSectionTypes clientSectionType)
-    {
-        Id = id;
-        Created = created;
-        Modified = modified;
-        Name = name;
-        ClientType = clientType;
-        ClientSectionType = clientSectionType;
-    }
 }

@@ -6,9 +6,12 @@ using System.Text.Json.Serialization;
 
 namespace Weltetor.Wildcat.MongoDb.Models.Permissions;
 
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Permission", Version = "1.0")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Permission", Version = "1.1")]
 public partial class Permission : IArchiveModel, ICacheableDto, IVersionableDto
 {
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
     /// <summary>
     /// Marked for System.Text.Json so deserialization binds stored fields to these parameters by
     /// name. There is no tenant id, unlike the other records here.

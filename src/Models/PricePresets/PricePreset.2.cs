@@ -11,8 +11,7 @@ namespace Weltetor.Wildcat.MongoDb.Models.PricePresets;
 /// Stored in the PricePreset collection at model version 1.1. A set Deleted date marks the preset
 /// as archived, and the document itself stays in place.
 /// </summary>
-[DatabaseModelProperties(DatabaseType.MongoDb, Version = "1.1", CollectionName = "PricePreset")]
-public class PricePreset: IArchiveModel
+public partial class PricePreset: IArchiveModel
 {
     /// <summary>
     /// Price preset identifier.
@@ -64,28 +63,4 @@ public class PricePreset: IArchiveModel
     /// <seealso cref="PricePresetShareItem"/>
     /// </summary>   
     public IReadOnlyCollection<PricePresetShareItem> OutletShares { get; }
-
-
-    /// <summary>
-    /// Parameters map by name to stored fields. AvailabilityHours is kept even when
-    /// HasAvailabilityHours is false, so callers must check the flag before using the hours.
-    /// </summary>
-    [JsonConstructor]
-    public PricePreset(Guid id, DateTime created, DateTime modified, Guid tenantId, string name, OrderFormats orderFormat, ClientAppTypes clientTypes, bool showAsLabelInOrderApps, bool hasAvailabilityHours, DateTime? deleted, IReadOnlyCollection<PricePresetAvailabilityHour> availabilityHours, IReadOnlyCollection<PricePresetShareItem> outletShares)
-    {
-        Id = id;
-        Created = created;
-        Modified = modified;
-        TenantId = tenantId;
-        Name = name;
-        OrderFormat = orderFormat;
-        ClientTypes = clientTypes;
-        ShowAsLabelInOrderApps = showAsLabelInOrderApps;
-        HasAvailabilityHours = hasAvailabilityHours;
-        Deleted = deleted;
-        // Both collections are stored as given and may be null for older documents, so readers
-        // should guard against null.
-        AvailabilityHours = availabilityHours;
-        OutletShares = outletShares;
-    }
 }

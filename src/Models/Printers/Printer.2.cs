@@ -12,8 +12,7 @@ namespace Weltetor.Wildcat.MongoDb.Models.Printers;
 /// Stored in the Printer collection at model version 1.1. LastOnline is the only settable property,
 /// so status updates can change it without rebuilding the whole printer.
 /// </summary>
-[DatabaseModelProperties(DatabaseType.MongoDb, Version = "1.1", CollectionName = "Printer")]
-public class Printer : IArchiveModel
+public partial class Printer : IArchiveModel
 {
     /// <summary>
     /// Printer identifier.
@@ -83,39 +82,4 @@ public class Printer : IArchiveModel
     /// Printer max attempts to connect before set to offline.
     /// </summary>  
     public int MaxAttempts { get; }
-
-
-    /// <summary>
-    /// Every stored field must have a parameter of the same name for System.Text.Json to rebuild
-    /// the printer. SerialPort and HostAddress are both kept whatever the connection type is.
-    /// </summary>
-    [JsonConstructor]
-    public Printer(Guid id, DateTime created, DateTime modified, Guid outletId, string name, Guid? templateId, ConnectionTypes connectionType, SerialPort serialPort, HostAddress hostAddress, string macAddress, string serialNumber, Guid? paymentTerminalId, PrinterModels model, PrinterModes mode, DateTime? lastOnline, TimeSpan timeout, int maxAttempts)
-    {
-        Id = id;
-        Created = created;
-        Modified = modified;
-        OutletId = outletId;
-        Name = name;
-        TemplateId = templateId;
-        ConnectionType = connectionType;
-        SerialPort = serialPort;
-        HostAddress = hostAddress;
-        MacAddress = macAddress;
-        SerialNumber = serialNumber;
-        PaymentTerminalId = paymentTerminalId;
-        Model = model;
-        Mode = mode;
-        // LastOnline is taken as stored. Together with Timeout and MaxAttempts it feeds the online
-        // and offline decision made elsewhere.
-        LastOnline = lastOnline;
-        Timeout = timeout;
-        MaxAttempts = maxAttempts;
-    }
-
-    /// <summary>
-    /// True only for the Server connection type. Every other connection type counts as not server
-    /// printing.
-    /// </summary>
-    public bool IsServerPrint => ConnectionType == ConnectionTypes.Server;
 }

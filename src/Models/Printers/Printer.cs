@@ -8,9 +8,12 @@ using System.Text.Json.Serialization;
 
 namespace Weltetor.Wildcat.MongoDb.Models.Printers;
 
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Printer", Version = "1.0")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Printer", Version = "1.1")]
 public partial class Printer : IArchiveModel, ICacheableDto, IVersionableDto
 {
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
     /// <summary>
     /// Marked for System.Text.Json so deserialization binds stored fields to these parameters by
     /// name.

@@ -6,9 +6,12 @@ using System.Text.Json.Serialization;
 
 namespace Weltetor.Wildcat.MongoDb.Models.Taxes;
 
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Tax", Version = "1.0")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Tax", Version = "1.1")]
 public partial class Tax : IArchiveModel, ICacheableDto, IVersionableDto
 {
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
     /// <summary>
     /// Marked for System.Text.Json so deserialization binds stored fields to these parameters by
     /// name.
@@ -98,4 +101,13 @@ public partial class Tax : IArchiveModel, ICacheableDto, IVersionableDto
 
         return accountIds;
     }
+
+    public Guid Id { get; }
+    public DateTime Created { get; }
+    public DateTime Modified { get; }
+    public Guid TenantId { get; }
+    public TaxValue Value { get; }
+    public bool IsMandatory { get; }
+    public DateTime? Deleted { get; }
+    public IReadOnlyCollection<OutletTaxSettings> OutletSettings { get; }
 }

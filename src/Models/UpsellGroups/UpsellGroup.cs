@@ -5,9 +5,12 @@ using System.Text.Json.Serialization;
 
 namespace Weltetor.Wildcat.MongoDb.Models.UpsellGroups;
 
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "UpsellGroup", Version = "1.0")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "UpsellGroup", Version = "1.1")]
 public partial class UpsellGroup : IArchiveModel, ICacheableDto, IVersionableDto
 {
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
     /// <summary>
     /// Marked for System.Text.Json so deserialization binds stored fields to these parameters by
     /// name.
@@ -33,4 +36,13 @@ public partial class UpsellGroup : IArchiveModel, ICacheableDto, IVersionableDto
         // Stored as passed; no null check is made, so a null collection is kept as null.
         OutletShares = outletShares;
     }
+
+    public Guid Id { get; }
+    public DateTime Created { get; }
+    public DateTime Modified { get; }
+    public Guid TenantId { get; }
+    public string Name { get; }
+    public DateTime? Deleted { get; }
+    public IReadOnlyCollection<UpsellGroupProduct> Products { get; }
+    public IReadOnlyCollection<UpsellGroupShareItem> OutletShares { get; }
 }

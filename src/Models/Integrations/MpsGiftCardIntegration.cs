@@ -1,0 +1,28 @@
+using System.Text.Json.Serialization;
+using Weltetor.Wildcat.Shared.Dtos;
+
+namespace Weltetor.Wildcat.MongoDb.Models.Integrations;
+
+/// <summary>
+/// MPS GiftCard integration record for a tenant, optionally for one outlet.
+/// </summary>
+public class MpsGiftCardIntegration : IDto
+{
+    [JsonConstructor]
+    public MpsGiftCardIntegration(
+        Guid id,
+        Guid tenantId,
+        Guid? outletId,
+        bool isActive)
+    {
+        Id = id;
+        TenantId = tenantId;
+        OutletId = outletId;
+        IsActive = isActive;
+    }
+
+    public Guid Id { get; }
+    public Guid TenantId { get; }
+    public Guid? OutletId { get; }
+    public bool IsActive { get; }
+}
