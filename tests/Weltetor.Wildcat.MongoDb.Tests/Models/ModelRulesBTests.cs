@@ -3,6 +3,7 @@ using System.Text.Json.Nodes;
 using Weltetor.Wildcat.MongoDb.Models.Integrations;
 using Weltetor.Wildcat.MongoDb.Models.Taxes;
 using Weltetor.Wildcat.Shared.Enums;
+using Xunit;
 
 namespace Weltetor.Wildcat.MongoDb.Tests.Models;
 
