@@ -9,6 +9,11 @@ namespace Weltetor.Wildcat.MongoDb.Models.ProductGroups;
 [DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "ProductGroup", Version = "1.1")]
 public partial class ProductGroup : IArchiveModel, ICacheableDto, IVersionableDto
 {
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
+    public IReadOnlyCollection<ProductGroupAccount> Accounts { get; }
+
     /// <summary>
     /// Marked for System.Text.Json so deserialization binds stored fields to these parameters by
     /// name.

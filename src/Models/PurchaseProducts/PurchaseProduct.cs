@@ -18,8 +18,27 @@ using System.Text.Json.Serialization;
 namespace Weltetor.Wildcat.MongoDb.Models.PurchaseProducts
 {
     [DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "PurchaseProduct", Version = "1.0")]
-    public partial class PurchaseProduct : IVersionableDto, IArchiveModel
+    public partial class PurchaseProduct : IVersionableDto, IArchiveModel, IArchivable
     {
+        /// <inheritdoc />
+        public IArchiveMetadata? ArchiveMetadata { get; set; }
+
+        public Guid Id { get; }
+        public OrderedProduct Product { get; }
+        public PricePerUnit Price { get; }
+        public PricePerUnit MaterialCost { get; }
+        public bool IsOpenPrice { get; }
+        public bool CombineProducts { get; }
+        public Guid? CourseId { get; }
+        public IReadOnlyList<UsedTax> Taxes { get; }
+        public IReadOnlyList<PurchaseProductPrice> Prices { get; }
+        public IReadOnlyList<PurchaseProductUpsellGroup> UpsellGroups { get; }
+        public IReadOnlyList<PurchaseProductIngredient> Ingredients { get; }
+        public IReadOnlyList<PurchaseProductAddOnGroup> AddOnGroups { get; }
+        public IReadOnlyList<PurchaseProductSettings> Settings { get; }
+        public IReadOnlyList<PurchaseProductDiscount> Discounts { get; }
+        public IReadOnlyList<PurchaseProductSubProduct> SubProducts { get; }
+
         [System.Text.Json.Serialization.JsonConstructor]
         [Newtonsoft.Json.JsonConstructor]
         public PurchaseProduct(Guid id, OrderedProduct product, PricePerUnit price, PricePerUnit materialCost, bool isOpenPrice, bool combineProducts, Guid? courseId, IReadOnlyList<UsedTax> taxes, IReadOnlyList<PurchaseProductPrice> prices, IReadOnlyList<PurchaseProductUpsellGroup> upsellGroups, IReadOnlyList<PurchaseProductIngredient> ingredients, IReadOnlyList<PurchaseProductAddOnGroup> addOnGroups, IReadOnlyList<PurchaseProductSettings> settings, IReadOnlyList<PurchaseProductDiscount> discounts, IReadOnlyList<PurchaseProductSubProduct> subProducts)
@@ -267,8 +286,8 @@ namespace Weltetor.Wildcat.MongoDb.Models.PurchaseProducts
         /// </summary>
         public (PricePerUnit Price, PricePerUnit MaterialCost) GetSubProductPriceAndMaterialCost(Guid outletId, Guid subProductId, Guid variantId)
         {
-            var subProduct = SubProducts.FirstOrDefault(sub => sub.Id == subProductId) ?? throw new ArgumentNullException(nameof(subProduct));
-            var variant = subProduct.SubProductVariants.First(v => v.Id == variantId) ?? throw new ArgumentNullException(nameof(variant));
+            var subProduct = SubProducts.FirstOrDefault(sub => sub.Id == subProductId) ?? throw new ArgumentNullException(nameof(subProductId));
+            var variant = subProduct.SubProductVariants.First(v => v.Id == variantId) ?? throw new ArgumentNullException(nameof(variantId));
 
             if (Product.UseBasePrice)
             {

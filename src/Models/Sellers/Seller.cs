@@ -8,6 +8,14 @@ namespace Weltetor.Wildcat.MongoDb.Models.Sellers;
 [DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Seller", Version = "1.0")]
 public partial class Seller : IArchiveModel
 {
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
+    public Guid Id { get; }
+    public string Name { get; }
+    public DateTime Created { get; }
+    public DateTime Modified { get; }
+
     /// <summary>
     /// Used when reading the stored record back from the archive.
     /// </summary>

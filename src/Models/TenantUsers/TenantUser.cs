@@ -7,9 +7,32 @@ using System.Text.Json.Serialization;
 
 namespace Weltetor.Wildcat.MongoDb.Models.TenantUsers;
 
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "TenantUser", Version = "1.0")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "TenantUser", Version = "1.2")]
 public partial class TenantUser : IArchiveModel, ICacheableDto, IVersionableDto
 {
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
+    public Guid Id { get; }
+    public Guid TenantId { get; }
+    public DateTime Created { get; }
+    public DateTime Modified { get; }
+    public Guid? IdentityUserId { get; }
+    public EmailAddress Email { get; }
+    public PersonalName Name { get; }
+    public string SocialSecurityNumber { get; }
+    public bool ReceiveBroadcastEmails { get; }
+    public bool IsSystemUser { get; }
+    public Guid? IntegrationId { get; }
+    public IntegrationTypes? IntegrationType { get; }
+    public DateTime? Disabled { get; }
+    public DateTime? Deleted { get; }
+    public bool IsTenantAdmin { get; }
+    public IReadOnlyCollection<TenantUserAuthentication> Authentications { get; }
+    public IReadOnlyCollection<TenantUserOutlet>? Outlets { get; }
+    public IReadOnlyCollection<TenantUserPermissionGroup>? PermissionGroups { get; }
+    public IReadOnlyCollection<TenantUserProductFavourite>? ProductFavourites { get; }
+
     /// <summary>
     /// Marked for System.Text.Json so deserialization binds stored fields to these parameters by
     /// name.
@@ -33,7 +56,8 @@ public partial class TenantUser : IArchiveModel, ICacheableDto, IVersionableDto
         bool isTenantAdmin,
         IReadOnlyCollection<TenantUserAuthentication> authentications,
         IReadOnlyCollection<TenantUserOutlet>? outlets,
-        IReadOnlyCollection<TenantUserPermissionGroup>? permissionGroups)
+        IReadOnlyCollection<TenantUserPermissionGroup>? permissionGroups,
+        IReadOnlyCollection<TenantUserProductFavourite>? productFavourites)
     {
         Id = id;
         TenantId = tenantId;
@@ -55,5 +79,6 @@ public partial class TenantUser : IArchiveModel, ICacheableDto, IVersionableDto
         Authentications = authentications;
         this.Outlets = outlets;
         this.PermissionGroups = permissionGroups;
+        ProductFavourites = productFavourites;
     }
 }

@@ -6,9 +6,25 @@ using System.Text.Json.Serialization;
 
 namespace Weltetor.Wildcat.MongoDb.Models.WayOfPayments;
 
-[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "WayOfPayment", Version = "1.0")]
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "WayOfPayment", Version = "1.1")]
 public partial class WayOfPayment : IArchiveModel, ICacheableDto, IVersionableDto
 {
+    /// <inheritdoc />
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+
+    public Guid Id { get; }
+    public Guid TenantId { get; }
+    public DateTime Created { get; }
+    public DateTime Modified { get; }
+    public DateTime? Deleted { get; }
+    public string Name { get; }
+    public string DisplayName { get; }
+    public PaymentMethodTypes Type { get; }
+    public bool PrintSignatureReceipt { get; }
+    public bool OverrideAvailabilities { get; }
+    public IReadOnlyCollection<WayOfPaymentOutletSettings> OutletSettings { get; }
+    public IReadOnlyCollection<SubWayOfPayment> SubWayOfPayments { get; }
+
     /// <summary>
     /// Marked for System.Text.Json so deserialization binds stored fields to these parameters by
     /// name.
