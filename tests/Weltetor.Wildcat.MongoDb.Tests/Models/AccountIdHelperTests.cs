@@ -9,7 +9,7 @@ public class AccountIdHelperTests
     private static readonly Guid O1 = Guid.NewGuid(), O2 = Guid.NewGuid(), A1 = Guid.NewGuid(), A2 = Guid.NewGuid(), A3 = Guid.NewGuid(), A4 = Guid.NewGuid();
 
     private static ProductGroup Group(IReadOnlyCollection<ProductGroupOutletSettings>? settings)
-        => new(Guid.NewGuid(), default, default, Guid.NewGuid(), "group", null, default, false, [], [], settings, []);
+        => new(Guid.NewGuid(), default, default, Guid.NewGuid(), "group", null, default, false, [], [], settings!, []);
 
     private static ProductGroupOutletSettings GroupSettings(Guid outletId, Guid? accountId)
         => new(Guid.NewGuid(), outletId, accountId, null, null, null, null, null, null);
@@ -18,7 +18,7 @@ public class AccountIdHelperTests
         => new(Guid.NewGuid(), outletId, account, null, fee, payout, null, null, null, null, null, true);
 
     private static WayOfPayment Payment(IReadOnlyCollection<WayOfPaymentOutletSettings>? settings, IReadOnlyCollection<SubWayOfPayment>? subs)
-        => new(Guid.NewGuid(), Guid.NewGuid(), default, default, null, "card", "Card", default, false, false, settings, subs);
+        => new(Guid.NewGuid(), Guid.NewGuid(), default, default, null, "card", "Card", default, false, false, settings!, subs!);
 
     [Fact]
     public void ProductGroup_GetAccountId_TakesFirstMatchOfTheOutlet()
@@ -47,7 +47,7 @@ public class AccountIdHelperTests
         var payment = Payment(
             [PaymentSettings(O1, A1, A2, null), PaymentSettings(O2, null, null, A3)],
             [new SubWayOfPayment(Guid.NewGuid(), "sub", [new SubWayOfPaymentOutletSettings(Guid.NewGuid(), O1, A4, null, null, A1, null, null, null, null, null)]),
-             new SubWayOfPayment(Guid.NewGuid(), "empty", null)]);
+             new SubWayOfPayment(Guid.NewGuid(), "empty", null!)]);
 
         Assert.Equal(new HashSet<Guid> { A1, A2, A3, A4 }, payment.GetAccountIds());
         Assert.Equal(new HashSet<Guid> { A1, A2, A4 }, payment.GetAccountIds(O1));
