@@ -68,6 +68,16 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
             _records = new SortedDictionary<Guid, ArchiveSyncerRecord>();
             _runner = null;
         }
+
+        /// <summary>
+        /// Manager, settings and logger come from the provider; the gauge and counter only when the host registers them.
+        /// </summary>
+        public MongoDbSyncer(IServiceProvider serviceProvider) : this(serviceProvider.GetRequiredService<IMongoDBManager>(), serviceProvider.GetRequiredService<IMongoDBSettings>(), serviceProvider.GetRequiredService<ILogger>())
+        {
+            _serviceProvider = serviceProvider;
+            _queueSize = serviceProvider.GetService<Shared.Metrics.Gauges.IGauge>();
+            _failCount = serviceProvider.GetService<Shared.Metrics.Counters.ICounter>();
+        }
         public ValueTask SynchronizeArchiveModelsAsync(IEnumerable<ILazyLoadedArchivable> archiveModels, CancellationToken cancellationToken)
         {
             ObjectDisposedException.ThrowIf(_disposedValue, this);
@@ -196,8 +206,8 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
                         {
                             try
                             {   
-                                // If the provider throws, pagecount stays 0 and paging stops. A
-                                // null result also stops it, and so does an empty page.
+                                // If the provider or the queueing throws, paging stops. A null
+                                // result also stops it, and so does an empty page.
                                 pagecount = 0;
                                 IEnumerable<T>? results = await mongoDbAchiveModelProvider.SyncGetAllAsync(context, cancellationToken);
                                 if (results == null)
@@ -227,6 +237,7 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
                             } catch (Exception e)
                             {
                                 _logger.Error(e, "Error in SynchronizeAllAsync for {DtoName}", typeof(T).Name);
+                                pagecount = 0;
                             } finally
                             {
                                 totalCount += pagecount;
