@@ -1,0 +1,252 @@
+using Autofac;
+using Microsoft.Extensions.DependencyInjection;
+using Weltetor.Wildcat.MongoDb.Abstractions;
+using Weltetor.Wildcat.MongoDb.Migrations;
+using Weltetor.Wildcat.MongoDb.Models.ApiTokens;
+using Weltetor.Wildcat.MongoDb.Models.Companies.MemberCompanyDetails;
+using Weltetor.Wildcat.MongoDb.Models.PurchaseProducts;
+using Weltetor.Wildcat.MongoDb.Models.Taxes;
+using Weltetor.Wildcat.Shared.Services.Locking;
+using Weltetor.Wildcat.Shared.ValueObjects;
+using Xunit;
+
+namespace Weltetor.Wildcat.MongoDb.Tests;
+
+/// <summary>
+/// The syncer as a host uses it: the module's IMongoDbSyncer, or one built on a child scope with its own settings and locks.
+/// </summary>
+[Collection("mongo")]
+public class SyncerTests(MongoFixture fixture)
+{
+    private static readonly PricePerUnit Price = new(new Money(10m, default));
+
+    private IMongoDbSyncer Syncer => fixture.Container.Resolve<IMongoDbSyncer>();
+
+    private static ApiToken Token(Guid? id = null, string name = "token") => new(id ?? Guid.NewGuid(), Guid.NewGuid(), null, DateTime.UtcNow, DateTime.UtcNow, null, name, Guid.NewGuid(), false);
+
+    private static PurchaseProduct Product() => new(Guid.NewGuid(), new OrderedProduct(default, false), Price, Price, false, false, null, [], [], [], [], [], [], [], []);
+
+    private async Task SyncAsync(params IArchiveModel[] models)
+    {
+        await Syncer.SynchronizeArchiveModelsAsync(models, false, default);
+        await Syncer.WaitForIdleAsync(default);
+    }
+
+    private async Task<T?> ReadAsync<T>(Guid id) where T : class, IArchiveModel
+    {
+        using var scope = fixture.Container.BeginLifetimeScope();
+        return await scope.Resolve<IMongoDBCollection<T>>().FirstOrDefaultAsync(i => i.Id == id, default);
+    }
+
+    /// <summary>
+    /// A syncer of its own (disposed with the scope): a queue of one batch, the given policy and lock manager.
+    /// </summary>
+    private ILifetimeScope Scope(SyncerFullPolicy policy, bool lockFree) => fixture.Container.BeginLifetimeScope(b =>
+    {
+        b.RegisterInstance(new MongoDBSettings { ConnectionString = fixture.ConnectionString, SyncerBoundedChannelMaxCapacity = 1, SyncerPolicy = policy }).As<IMongoDBSettings>();
+        b.RegisterInstance(new Locks(lockFree)).As<ILockManager>();
+        b.Register(c => new MongoDbSyncer(c.Resolve<IServiceProvider>())).SingleInstance();
+    });
+
+    [Fact]
+    public async Task QueuedModelsAreWrittenAndReadable()
+    {
+        var (a, b) = (Token(name: "a"), Token(name: "b"));
+        await SyncAsync(a, b);
+        Assert.Equal("a", (await ReadAsync<ApiToken>(a.Id))!.Name);
+        Assert.Equal("b", (await ReadAsync<ApiToken>(b.Id))!.Name);
+    }
+
+    [Fact]
+    public async Task DeletesRemove()
+    {
+        var token = Token();
+        await SyncAsync(token);
+        await Syncer.SynchronizeDeleteAsync([new MongoDbSyncDelete(token)], false, default);
+        await Syncer.WaitForIdleAsync(default);
+        Assert.Null(await ReadAsync<ApiToken>(token.Id));
+    }
+
+    [Fact]
+    public async Task DuplicatesInOneCommitCollapseToTheLast()
+    {
+        var id = Guid.NewGuid();
+        await SyncAsync(Token(id, "first"), Token(), Token(id, "last"));
+        Assert.Equal("last", (await ReadAsync<ApiToken>(id))!.Name);
+    }
+
+    [Fact]
+    public async Task ArchivableAndLazyLoadedModelsAreSynced()
+    {
+        var (product, token) = (Product(), Token());
+        await Syncer.SynchronizeArchiveModelsAsync([product], default);
+        await Syncer.SynchronizeArchiveModelsAsync([new LazyTokens(scope => Task.FromResult<IEnumerable<IArchiveModel>>(scope == null ? [] : [token]))], default);
+        await Syncer.WaitForIdleAsync(default);
+        Assert.NotNull(await ReadAsync<PurchaseProduct>(product.Id));
+        Assert.NotNull(await ReadAsync<ApiToken>(token.Id));
+    }
+
+    [Theory]
+    [InlineData(typeof(Tax))]
+    [InlineData(typeof(MemberCompanyDetail))]
+    public async Task UnregisteredOrReadonlyTypesAreRefused(Type type)
+    {
+        await Assert.ThrowsAsync<ArgumentException>(() => Syncer.SynchronizeDeleteAsync([new MongoDbSyncDelete(Guid.NewGuid(), type)], false, default).AsTask());
+    }
+
+    /// <summary>
+    /// A lazy item holds the runner, a second batch fills the queue, the third meets the policy.
+    /// </summary>
+    [Theory]
+    [InlineData(SyncerFullPolicy.Wait)]
+    [InlineData(SyncerFullPolicy.Throw)]
+    [InlineData(SyncerFullPolicy.Drop)]
+    public async Task AFullQueueFollowsThePolicy(SyncerFullPolicy policy)
+    {
+        using var scope = Scope(policy, true);
+        var syncer = scope.Resolve<MongoDbSyncer>();
+        var (started, gate) = (new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously), new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously));
+        IEnumerable<IMongoDbSyncable>? dropped = null;
+        MongoDbSyncer.OnDropped = (_, batch, _) => Task.FromResult(dropped = batch);
+        try
+        {
+            await syncer.SynchronizeArchiveModelsAsync([new LazyTokens(async _ => { started.SetResult(); await gate.Task; return [Token()]; })], default);
+            await started.Task;
+            await syncer.SynchronizeArchiveModelsAsync([Token()], false, default);
+            var last = Token();
+            var third = policy == SyncerFullPolicy.Throw
+                ? Assert.ThrowsAsync<MongoDbException>(() => syncer.SynchronizeArchiveModelsAsync([last], false, default).AsTask())
+                : syncer.SynchronizeArchiveModelsAsync([last], false, default).AsTask();
+            Assert.Equal(policy != SyncerFullPolicy.Wait, third.IsCompleted);
+            gate.SetResult();
+            await third;
+            await syncer.WaitForIdleAsync(default);
+            Assert.Equal(policy == SyncerFullPolicy.Wait, await ReadAsync<ApiToken>(last.Id) != null);
+            Assert.Equal(policy == SyncerFullPolicy.Drop, dropped?.Single() == last);
+        }
+        finally
+        {
+            MongoDbSyncer.OnDropped = null;
+        }
+    }
+
+    [Fact]
+    public async Task FullSyncPagesStampsPurgesAndTakesTheFlagsOnce()
+    {
+        var stale = Product();
+        await SyncAsync(stale);
+        fixture.Container.Resolve<IMongoDBManager>().GetModelRegister().GetRegisteredTypes().Single(i => i.Type == typeof(PurchaseProduct)).SyncFlags = MongoDbSyncFlags.Forced;
+        PurchaseProduct[][] pages = [[Product(), Product()], [Product()]];
+        ProductProvider.Set(pages);
+        await Syncer.SynchronizeAllAsync<PurchaseProduct>(default);
+
+        Assert.Equal(new[] { 0, 1, 2 }, ProductProvider.Asked);
+        Assert.Equal(Enumerable.Repeat(MongoDbSyncFlags.Forced, 3), ProductProvider.Flags);
+        Assert.Null(await ReadAsync<PurchaseProduct>(stale.Id));
+        var stored = await Task.WhenAll(pages.SelectMany(i => i).Select(i => ReadAsync<PurchaseProduct>(i.Id)));
+        Assert.Single(stored.Select(i => i!.ArchiveMetadata!.Data["SyncTime"]!.ToJsonString()).Distinct());
+
+        ProductProvider.Set(pages);
+        await Syncer.SynchronizeAllAsync<PurchaseProduct>(default);
+        Assert.Equal(new[] { MongoDbSyncFlags.None }, ProductProvider.Flags.Distinct());
+    }
+
+    [Fact]
+    public async Task FullSyncStopsPagingWhenAPageCannotBeQueued()
+    {
+        var later = Product();
+        ProductProvider.Set([new LooseProduct()], [later]);
+        await Syncer.SynchronizeAllAsync<PurchaseProduct>(default);
+        Assert.Equal(new[] { 0 }, ProductProvider.Asked);
+        Assert.Null(await ReadAsync<PurchaseProduct>(later.Id));
+    }
+
+    [Fact]
+    public async Task FullSyncSkipsATakenLock()
+    {
+        using var scope = Scope(SyncerFullPolicy.Wait, false);
+        var product = Product();
+        ProductProvider.Set([product]);
+        await scope.Resolve<MongoDbSyncer>().SynchronizeAllAsync<PurchaseProduct>(default);
+        Assert.Empty(ProductProvider.Asked);
+        Assert.Null(await ReadAsync<PurchaseProduct>(product.Id));
+    }
+
+    [Fact]
+    public async Task SynchronizeAllRunsEveryRegisteredType()
+    {
+        var product = Product();
+        ProductProvider.Set([product]);
+        TokenProvider.Set();
+        await Syncer.SynchronizeAllAsync(default);
+        Assert.Equal(new[] { 0 }, TokenProvider.Asked);
+        Assert.NotNull(await ReadAsync<PurchaseProduct>(product.Id));
+    }
+
+    private sealed class Locks(bool free) : ILockManager, ILock
+    {
+        public bool Successful => free;
+        public void RegisterLockName(Guid lockId, string name, string description) { }
+        public Task<ILock> TryLockAsync(Guid lockId, CancellationToken cancellationToken) => Task.FromResult<ILock>(this);
+        public void Dispose() { }
+    }
+
+    private sealed class LazyTokens(Func<IServiceScope, Task<IEnumerable<IArchiveModel>>> load) : ILazyLoadedArchivable
+    {
+        public Guid Id { get; } = Guid.NewGuid();
+        public Task<IEnumerable<IArchiveModel>> GetLazyLoadedAsync(IServiceScope serviceScope, CancellationToken cancellationToken) => load(serviceScope);
+        public Type GetLazyLoadedType() => typeof(ApiToken);
+    }
+
+    /// <summary>
+    /// Not registered, so queueing it throws.
+    /// </summary>
+    private sealed class LooseProduct() : PurchaseProduct(Guid.NewGuid(), new OrderedProduct(default, false), Price, Price, false, false, null, [], [], [], [], [], [], [], []);
+}
+
+/// <summary>
+/// Hands out the pages a test sets; the module finds its closed subclasses. Stops after 5 asks.
+/// </summary>
+public abstract class PageProvider<T> : IMongoDbAchiveModelProvider<T> where T : IArchiveModel
+{
+    public static List<T[]> Pages { get; private set; } = [];
+    public static List<int> Asked { get; } = [];
+
+    public static void Set(params T[][] pages)
+    {
+        Pages = [.. pages];
+        Asked.Clear();
+    }
+
+    public Task<IEnumerable<T>> GetAllAsync(int nth, CancellationToken cancellationToken)
+    {
+        Asked.Add(nth);
+        return Task.FromResult<IEnumerable<T>>(Asked.Count > 5 ? null : nth < Pages.Count ? Pages[nth] : []);
+    }
+
+    public Task<T> GetFirstAsync(Guid id, CancellationToken cancellationToken) => throw new NotSupportedException();
+}
+
+public class TokenProvider : PageProvider<ApiToken>
+{
+}
+
+/// <summary>
+/// Uses the context itself, noting the flags it carries.
+/// </summary>
+public class ProductProvider : PageProvider<PurchaseProduct>, IMongoDbAchiveModelProvider<PurchaseProduct>
+{
+    public static List<MongoDbSyncFlags> Flags { get; } = [];
+
+    public new static void Set(params PurchaseProduct[][] pages)
+    {
+        PageProvider<PurchaseProduct>.Set(pages);
+        Flags.Clear();
+    }
+
+    Task<IEnumerable<PurchaseProduct>> IMongoDbAchiveModelProvider<PurchaseProduct>.SyncGetAllAsync(IMongoDbSyncContext context, CancellationToken cancellationToken)
+    {
+        Flags.Add(context.SyncFlags);
+        return GetAllAsync((int)context.Nth, cancellationToken);
+    }
+}
