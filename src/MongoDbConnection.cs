@@ -21,19 +21,14 @@ namespace Weltetor.Wildcat.MongoDb
             _session.StartTransaction();
         }
 
-        /// <summary>
-        /// [DatabaseModelProperties].CollectionName, else the type name.
-        /// </summary>
-        internal static string GetCollectionName(Type type) => type.GetDatabaseCollectionName(DatabaseType.MongoDb) ?? type.Name;
-
         public Task<IMongoDBCollection<T>> GetCollectionAsync<T>(CancellationToken cancellationToken) where T : IArchiveModel
         {
-            return Task.FromResult<IMongoDBCollection<T>>(new MongoDbCollection<T>(_session, _database.GetCollection<T>(GetCollectionName(typeof(T)))));
+            return Task.FromResult<IMongoDBCollection<T>>(new MongoDbCollection<T>(_session, _database.GetCollection<T>(typeof(T).GetDatabaseCollectionName(DatabaseType.MongoDb))));
         }
 
         public Task<IMongoDBView<T>> GetViewAsync<T>(CancellationToken cancellationToken) where T : class
         {
-            return Task.FromResult<IMongoDBView<T>>(new MongoDbView<T>(_session, _database.GetCollection<T>(GetCollectionName(typeof(T)))));
+            return Task.FromResult<IMongoDBView<T>>(new MongoDbView<T>(_session, _database.GetCollection<T>(typeof(T).GetDatabaseCollectionName(DatabaseType.MongoDb))));
         }
 
         public Task<IMongoDBJson> GetJsonAsync(string collectionName, CancellationToken cancellationToken)

@@ -48,7 +48,7 @@ namespace Weltetor.Wildcat.MongoDb
         /// </summary>
         public async Task RegisterModelAsync<T>(CancellationToken cancellationToken) where T : IArchiveModel
         {
-            var name = MongoDbConnection.GetCollectionName(typeof(T));
+            var name = typeof(T).GetDatabaseCollectionName(DatabaseType.MongoDb);
             var version = typeof(T).GetDatabaseVersion(DatabaseType.MongoDb);
             var validator = new BsonDocument("$jsonSchema", MongoDbValidationSchemaManager.CreateValidationSchemaFromType(typeof(T)));
             var registration = new MongoDbTypeRegistration(typeof(T), false);
