@@ -68,6 +68,13 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
             _records = new SortedDictionary<Guid, ArchiveSyncerRecord>();
             _runner = null;
         }
+        public MongoDbSyncer(IServiceProvider serviceProvider)
+            : this(serviceProvider.GetRequiredService<IMongoDBManager>(), serviceProvider.GetRequiredService<IMongoDBSettings>(), serviceProvider.GetRequiredService<ILogger>())
+        {
+            _serviceProvider = serviceProvider;
+            _queueSize = serviceProvider.GetService<Shared.Metrics.Gauges.IGauge>();
+            _failCount = serviceProvider.GetService<Shared.Metrics.Counters.ICounter>();
+        }
         public ValueTask SynchronizeArchiveModelsAsync(IEnumerable<ILazyLoadedArchivable> archiveModels, CancellationToken cancellationToken)
         {
             ObjectDisposedException.ThrowIf(_disposedValue, this);
