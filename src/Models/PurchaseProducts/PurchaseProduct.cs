@@ -1,11 +1,8 @@
 using Weltetor.Wildcat.MongoDb.Abstractions;
-using Weltetor.Wildcat.MongoDb.Attributes;
 using Weltetor.Wildcat.Shared.Databases;
 using Weltetor.Wildcat.Shared.Dtos;
 using Weltetor.Wildcat.Shared.Exceptions;
 using Weltetor.Wildcat.Shared.Extensions;
-using Weltetor.Wildcat.Shared.Models.Payments;
-using Weltetor.Wildcat.Shared.Models.Products;
 using Weltetor.Wildcat.Shared.Models.Sales.Modifications;
 using Weltetor.Wildcat.Shared.ValueObjects;
 using Weltetor.Wildcat.Shared.ValueObjects.Sales;
