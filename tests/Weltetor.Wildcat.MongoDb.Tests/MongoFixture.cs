@@ -7,7 +7,15 @@ using Microsoft.Extensions.DependencyInjection;
 using Serilog;
 using Weltetor.Wildcat.MongoDb.Abstractions;
 using Weltetor.Wildcat.MongoDb.Autofac;
+using Weltetor.Wildcat.MongoDb.Models.AdminUsers;
 using Weltetor.Wildcat.MongoDb.Models.ApiTokens;
+using Weltetor.Wildcat.MongoDb.Models.Companies.MemberCompanyDetails;
+using Weltetor.Wildcat.MongoDb.Models.IdentityUsers;
+using Weltetor.Wildcat.MongoDb.Models.Outlets;
+using Weltetor.Wildcat.MongoDb.Models.PermissionGroups;
+using Weltetor.Wildcat.MongoDb.Models.Tenants;
+using Weltetor.Wildcat.MongoDb.Models.TenantUsers;
+using Weltetor.Wildcat.MongoDb.Services.Permissions;
 using Weltetor.Wildcat.Shared.Services;
 using Weltetor.Wildcat.Shared.Services.Locking;
 using Xunit;
@@ -71,6 +79,14 @@ public class TestModels : IMongoDbModels
     public async Task RegisterModels(IMongoDbModelRegister register, CancellationToken cancellationToken)
     {
         await register.RegisterModelAsync<ApiToken>(cancellationToken);
+        await register.RegisterModelAsync<Tenant>(cancellationToken);
+        await register.RegisterModelAsync<Outlet>(cancellationToken);
+        await register.RegisterModelAsync<IdentityUser>(cancellationToken);
+        await register.RegisterModelAsync<TenantUser>(cancellationToken);
+        await register.RegisterModelAsync<AdminUser>(cancellationToken);
+        await register.RegisterModelAsync<PermissionGroup>(cancellationToken);
+        await register.RegisterViewModelAsync<MongoDbPermissionUser>(cancellationToken);
+        await register.RegisterViewModelAsync<MemberCompanyDetail>(cancellationToken);
     }
 }
 

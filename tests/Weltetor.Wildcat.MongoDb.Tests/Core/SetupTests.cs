@@ -24,6 +24,9 @@ public class SetupTests(MongoFixture fixture)
 
         Assert.Contains(await (await database.GetCollection<BsonDocument>("_migrations").Indexes.ListAsync()).ToListAsync(), i => i["key"] == new BsonDocument("Name", 1) && i["unique"] == true);
         Assert.True(Info("ApiToken")["options"]["validator"]["$jsonSchema"].IsBsonDocument);
+        Assert.Equal(("view", "IdentityUser"), (Info("IdentityUserAdminCheck")["type"].AsString, Info("IdentityUserAdminCheck")["options"]["viewOn"].AsString));
+        Assert.Equal(("view", "Company"), (Info("MemberCompanyDetail")["type"].AsString, Info("MemberCompanyDetail")["options"]["viewOn"].AsString));
+        Assert.Contains(await (await database.GetCollection<BsonDocument>("Company").Indexes.ListAsync()).ToListAsync(), i => i["name"] == "Deleted");
         var registration = fixture.Container.Resolve<IMongoDBManager>().GetModelRegister().GetRegisteredTypes().Single(i => i.Type == typeof(ApiToken));
         Assert.False(registration.IsReadonly);
         Assert.Equal(MongoDbSyncFlags.Rebuilding, registration.SyncFlags);
