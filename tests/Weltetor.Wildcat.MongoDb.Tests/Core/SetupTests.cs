@@ -4,6 +4,8 @@ using MongoDB.Driver;
 using Weltetor.Wildcat.MongoDb.Abstractions;
 using Weltetor.Wildcat.MongoDb.Migrations;
 using Weltetor.Wildcat.MongoDb.Models.ApiTokens;
+using Weltetor.Wildcat.MongoDb.Models.Companies.MemberCompanyDetails;
+using Weltetor.Wildcat.Shared.Databases;
 using Weltetor.Wildcat.Shared.ValueObjects;
 using Xunit;
 
@@ -27,9 +29,26 @@ public class SetupTests(MongoFixture fixture)
         Assert.Equal(("view", "IdentityUser"), (Info("IdentityUserAdminCheck")["type"].AsString, Info("IdentityUserAdminCheck")["options"]["viewOn"].AsString));
         Assert.Equal(("view", "Company"), (Info("MemberCompanyDetail")["type"].AsString, Info("MemberCompanyDetail")["options"]["viewOn"].AsString));
         Assert.Contains(await (await database.GetCollection<BsonDocument>("Company").Indexes.ListAsync()).ToListAsync(), i => i["name"] == "Deleted");
-        var registration = fixture.Container.Resolve<IMongoDBManager>().GetModelRegister().GetRegisteredTypes().Single(i => i.Type == typeof(ApiToken));
-        Assert.False(registration.IsReadonly);
-        Assert.Equal(MongoDbSyncFlags.Rebuilding, registration.SyncFlags);
+        var registered = fixture.Container.Resolve<IMongoDBManager>().GetModelRegister().GetRegisteredTypes().ToList();
+        Assert.False(registered.Single(i => i.Type == typeof(ApiToken)).IsReadonly);
+        Assert.True(registered.Single(i => i.Type == typeof(MemberCompanyDetail)).IsReadonly);
+    }
+
+    [Fact]
+    public async Task RegisterFlagsANewCollectionRebuildingAndAHigherModelVersionForced()
+    {
+        using (var scope = fixture.Container.BeginLifetimeScope())
+            scope.Resolve<IMongoDBConnection>();
+        var register = fixture.Container.Resolve<IMongoDBManager>().GetModelRegister();
+        MongoDbSyncFlags Flags(Type type) => register.GetRegisteredTypes().Single(i => i.Type == type).SyncFlags;
+
+        await register.RegisterModelAsync<VersionedV1>(default);
+        var created = Flags(typeof(VersionedV1));
+        await register.RegisterModelAsync<VersionedV1>(default);
+        var unchanged = Flags(typeof(VersionedV1));
+        await register.RegisterModelAsync<VersionedV2>(default);
+
+        Assert.Equal((MongoDbSyncFlags.Rebuilding, MongoDbSyncFlags.None, MongoDbSyncFlags.Forced), (created, unchanged, Flags(typeof(VersionedV2))));
     }
 
     [Fact]
@@ -78,4 +97,18 @@ public class Third : TestMigration
 {
     public override SortPosition Position => new(3);
     public override bool RunAsync => false;
+}
+
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Versioned", Version = "1.0")]
+public class VersionedV1(Guid id) : IArchiveModel
+{
+    public Guid Id { get; } = id;
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
+}
+
+[DatabaseModelProperties(DatabaseType.MongoDb, CollectionName = "Versioned", Version = "2.0")]
+public class VersionedV2(Guid id) : IArchiveModel
+{
+    public Guid Id { get; } = id;
+    public IArchiveMetadata? ArchiveMetadata { get; set; }
 }
