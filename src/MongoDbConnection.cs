@@ -1,4 +1,3 @@
-using MongoDB.Bson;
 using MongoDB.Driver;
 using Weltetor.Wildcat.MongoDb.Abstractions;
 using Weltetor.Wildcat.Shared.Databases;
