@@ -3,7 +3,7 @@
 'use strict';
 const net = require('net');
 const { BSON, EJSON, Binary, ObjectId, Long, Timestamp, Decimal128, UUID } = require('bson');
-const { Context } = require('mingo/core');
+const { Context, evalExpr } = require('mingo/core');
 const { Aggregator } = require('mingo/aggregator');
 const { Query } = require('mingo/query');
 const { updateOne } = require('mingo/updater');
@@ -12,6 +12,13 @@ const { resolve } = require('mingo/util');
 // Binary's default toString decodes UTF-8 (lossy); mingo compares custom objects by toString.
 const binToString = Binary.prototype.toString;
 Binary.prototype.toString = function (enc) { return enc ? binToString.call(this, enc) : this.sub_type + ':' + binToString.call(this, 'hex'); };
+// Decimal128's toString is its text, which neither sorts nor equates by value ("10" < "9", "1.0" != "1").
+const decToString = Decimal128.prototype.toString;
+Decimal128.prototype.toString = function () {
+  const b = Buffer.alloc(8); b.writeDoubleBE(Number(decToString.call(this)));
+  if (b[0] & 0x80) for (let i = 0; i < 8; i++) b[i] ^= 0xff; else b[0] ^= 0x80;
+  return b.toString('hex');
+};
 
 class MongoError extends Error { constructor(code, msg) { super(msg); this.code = code; } }
 const CODE_NAMES = { 11000: 'DuplicateKey', 121: 'DocumentValidationFailure', 48: 'NamespaceExists', 26: 'NamespaceNotFound', 59: 'CommandNotFound', 43: 'CursorNotFound', 166: 'CommandNotSupportedOnView', 2: 'BadValue', 251: 'NoSuchTransaction' };
@@ -31,8 +38,7 @@ function $lookup(coll, expr, options) {
       docs = docs.filter((f) => vals(resolve(f, expr.foreignField)).some((x) => local.has(key(x))));
     }
     if (agg) {
-      const variables = {};
-      for (const [k, e] of Object.entries(expr.let || {})) variables[k] = new Aggregator([{ $project: { v: e } }], options).run([o])[0].v;
+      const variables = evalExpr(o, expr.let || {}, options);
       docs = agg.run(docs, options.constructor.init(options).update({ root: null, variables }));
     }
     return { ...o, [expr.as]: docs };
@@ -109,19 +115,23 @@ function readDocs(db, name, depth = 0) {
   if (!c.options.viewOn) return c.docs;
   return new Aggregator(c.options.pipeline || [], opts(db, 1)).run(readDocs(db, c.options.viewOn, depth + 1));
 }
-function checkValid(db, c, doc, old) {
+function checkValid(db, c, doc, old, cmd) {
   const o = c.options;
-  if (!o.validator || o.validationLevel === 'off' || o.validationAction === 'warn') return;
+  if (!o.validator || cmd?.bypassDocumentValidation || o.validationLevel === 'off' || o.validationAction === 'warn') return;
   const q = new Query(o.validator, opts(db));
   if (old && o.validationLevel === 'moderate' && !q.test(old)) return;
   if (!q.test(doc)) throw Object.assign(new MongoError(121, 'Document failed validation'), { errInfo: { failingDocumentId: doc._id, details: {} } });
 }
+function indexed(db, ix, d) {
+  if (ix.sparse && Object.keys(ix.key).every((f) => resolve(d, f) === undefined)) return false;
+  return !ix.partialFilterExpression || new Query(ix.partialFilterExpression, opts(db)).test(d);
+}
 function checkUnique(db, c, doc, skip) {
   for (const ix of c.indexes) {
-    if (!ix.unique && ix.name !== '_id_') continue;
+    if ((!ix.unique && ix.name !== '_id_') || !indexed(db, ix, doc)) continue;
     const fields = Object.keys(ix.key);
     const k = key(fields.map((f) => resolve(doc, f) ?? null));
-    if (c.docs.some((d) => d !== skip && key(fields.map((f) => resolve(d, f) ?? null)) === k)) {
+    if (c.docs.some((d) => d !== skip && indexed(db, ix, d) && key(fields.map((f) => resolve(d, f) ?? null)) === k)) {
       const kv = Object.fromEntries(fields.map((f) => [f, resolve(doc, f) ?? null]));
       throw Object.assign(new MongoError(11000, `E11000 duplicate key error collection: ${ns(db, c.name)} index: ${ix.name} dup key: ${EJSON.stringify(kv)}`), { keyPattern: ix.key, keyValue: kv });
     }
@@ -195,9 +205,10 @@ async function changeBatch(id, cur, maxTimeMS, field) {
     }
     return new Aggregator(cur.pipeline, opts(cur.db || 'admin')).run(out);
   };
+  const deadline = Date.now() + maxTimeMS;
   let batch = take();
-  if (!batch.length && maxTimeMS > 0) {
-    await new Promise((res) => { const w = () => { waiters.delete(w); clearTimeout(t); res(); }; const t = setTimeout(w, maxTimeMS); waiters.add(w); });
+  while (!batch.length && Date.now() < deadline) {
+    await new Promise((res) => { const w = () => { waiters.delete(w); clearTimeout(t); res(); }; const t = setTimeout(w, deadline - Date.now()); waiters.add(w); });
     batch = take();
   }
   return { cursor: { [field]: batch, id: Long.fromNumber(id), ns: cur.ns, postBatchResumeToken: token(cur.pos) }, ok: 1 };
@@ -260,7 +271,7 @@ const commands = {
     return { ok: 1 };
   },
   listDatabases(cmd) {
-    let list = [...dbs.keys()].map((name) => ({ name, sizeOnDisk: 8192, empty: false }));
+    let list = [...dbs].filter(([, d]) => d.size).map(([name]) => ({ name, sizeOnDisk: 8192, empty: false }));
     if (cmd.filter) list = new Query(cmd.filter, opts('admin')).find(list).all();
     return { databases: cmd.nameOnly ? list.map((d) => ({ name: d.name })) : list, totalSize: 8192 * list.length, ok: 1 };
   },
@@ -298,7 +309,7 @@ const commands = {
     for (const ix of cmd.indexes) {
       const spec = { v: 2, ...ix };
       if (c.indexes.some((x) => x.name === spec.name)) continue;
-      if (spec.unique) { const seen = new Set(); for (const d of c.docs) { const k = key(Object.keys(spec.key).map((f) => resolve(d, f) ?? null)); if (seen.has(k)) throw new MongoError(11000, `E11000 duplicate key error collection: ${ns(db, c.name)} index: ${spec.name}`); seen.add(k); } }
+      if (spec.unique) { const seen = new Set(); for (const d of c.docs.filter((x) => indexed(db, spec, x))) { const k = key(Object.keys(spec.key).map((f) => resolve(d, f) ?? null)); if (seen.has(k)) throw new MongoError(11000, `E11000 duplicate key error collection: ${ns(db, c.name)} index: ${spec.name}`); seen.add(k); } }
       c.indexes.push(spec);
     }
     return { createdCollectionAutomatically: created, numIndexesBefore: before, numIndexesAfter: c.indexes.length, ok: 1 };
@@ -319,7 +330,7 @@ const commands = {
     const txn = txnOf(cmd); const c = getColl(db, cmd.insert, true, txn);
     let n = 0; const writeErrors = [];
     for (const [i, raw] of cmd.documents.entries()) {
-      try { const doc = withId(raw); checkValid(db, c, doc); checkUnique(db, c, doc); write(db, c, null, doc, txn, 'insert'); n++; }
+      try { const doc = withId(raw); checkValid(db, c, doc, null, cmd); checkUnique(db, c, doc); write(db, c, null, doc, txn, 'insert'); n++; }
       catch (e) { writeErrors.push(writeError(e, i)); if (cmd.ordered !== false) break; }
     }
     return { n, ...(writeErrors.length ? { writeErrors } : {}), ok: 1 };
@@ -333,14 +344,14 @@ const commands = {
         if (!u.multi) matched = matched.slice(0, 1);
         if (!matched.length && u.upsert) {
           const doc = withId(applyUpdate(db, upsertBase(u.q), u.u, u.arrayFilters, true));
-          checkValid(db, c, doc); checkUnique(db, c, doc); write(db, c, null, doc, txn, 'insert');
+          checkValid(db, c, doc, null, cmd); checkUnique(db, c, doc); write(db, c, null, doc, txn, 'insert');
           n++; upserted.push({ index: i, _id: doc._id });
         }
         for (const old of matched) {
           const neu = applyUpdate(db, old, u.u, u.arrayFilters, false);
           n++;
           if (key(neu) === key(old)) continue;
-          checkValid(db, c, neu, old); checkUnique(db, c, neu, old);
+          checkValid(db, c, neu, old, cmd); checkUnique(db, c, neu, old);
           write(db, c, old, neu, txn, Array.isArray(u.u) || Object.keys(u.u).some((k) => k.startsWith('$')) ? 'update' : 'replace');
           nModified++;
         }
@@ -409,8 +420,8 @@ const commands = {
     ids.forEach((id) => cursors.delete(id));
     return { cursorsKilled: ids.map((i) => Long.fromNumber(i)), cursorsNotFound: [], cursorsAlive: [], cursorsUnknown: [], ok: 1 };
   },
-  commitTransaction(cmd) { const s = txnOf(cmd); const evs = s.events; s.undo = []; s.events = []; s.txnNumber = -1; publish(evs); return { ok: 1 }; },
-  abortTransaction(cmd) { const s = txnOf(cmd); rollback(s); s.txnNumber = -1; return { ok: 1 }; },
+  commitTransaction(cmd) { const s = txnOf(cmd); const evs = s.events; s.undo = []; s.events = []; publish(evs); return { ok: 1 }; },
+  abortTransaction(cmd) { const s = txnOf(cmd); rollback(s); return { ok: 1 }; },
 };
 commands.isMaster = commands.ismaster = commands.hello;
 commands.buildinfo = commands.buildInfo;
@@ -468,9 +479,10 @@ async function handle(msg, conn, sock) {
   sock.write(frame(OP_MSG, requestId, Buffer.concat([head, ser(r)])));
 }
 
-const port = Number(process.argv[process.argv.indexOf('--port') + 1]) || 27017;
+const i = process.argv.indexOf('--port');
+const port = i > 0 ? Number(process.argv[i + 1]) : 27017;
 const server = net.createServer((sock) => {
-  const conn = { id: ++connections, host: `127.0.0.1:${port}` };
+  const conn = { id: ++connections, host: `127.0.0.1:${server.address().port}` };
   let buf = Buffer.alloc(0), chain = Promise.resolve();
   sock.on('data', (d) => {
     buf = Buffer.concat([buf, d]);
@@ -481,4 +493,4 @@ const server = net.createServer((sock) => {
   });
   sock.on('error', () => {});
 });
-server.listen(port, '127.0.0.1', () => console.log(`mongod stand-in listening on 127.0.0.1:${port}`));
+server.listen(port, '127.0.0.1', () => console.log(`mongod stand-in listening on 127.0.0.1:${server.address().port}`));
