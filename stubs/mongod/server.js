@@ -239,7 +239,7 @@ function applyUpdate(db, doc, u, arrayFilters, inserting) {
   updateOne(arr, {}, clone(mod), { arrayFilters, cloneMode: 'deep' }, opts(db));
   return arr[0];
 }
-const withId = (d) => (d._id === undefined ? { _id: new ObjectId(), ...d } : d);
+const withId = ({ _id, ...d }) => ({ _id: _id === undefined ? new ObjectId() : _id, ...d });
 function writeError(e, index) {
   if (!(e instanceof MongoError)) throw e;
   const we = { index, code: e.code, errmsg: e.message };
