@@ -122,17 +122,23 @@ function checkValid(db, c, doc, old, cmd) {
   if (old && o.validationLevel === 'moderate' && !q.test(old)) return;
   if (!q.test(doc)) throw Object.assign(new MongoError(121, 'Document failed validation'), { errInfo: { failingDocumentId: doc._id, details: {} } });
 }
-function indexed(db, ix, d) {
-  if (ix.sparse && Object.keys(ix.key).every((f) => resolve(d, f) === undefined)) return false;
-  return !ix.partialFilterExpression || new Query(ix.partialFilterExpression, opts(db)).test(d);
+const ixKeys = new WeakMap(); // stored documents are never changed in place, so their index keys can be kept
+function ixKey(db, ix, d) {
+  let m = ixKeys.get(d);
+  if (!m) ixKeys.set(d, (m = new Map()));
+  if (!m.has(ix)) {
+    const fields = Object.keys(ix.key);
+    const skip = (ix.sparse && fields.every((f) => resolve(d, f) === undefined)) || (ix.partialFilterExpression && !new Query(ix.partialFilterExpression, opts(db)).test(d));
+    m.set(ix, skip ? null : key(fields.map((f) => resolve(d, f) ?? null)));
+  }
+  return m.get(ix);
 }
 function checkUnique(db, c, doc, skip) {
   for (const ix of c.indexes) {
-    if ((!ix.unique && ix.name !== '_id_') || !indexed(db, ix, doc)) continue;
-    const fields = Object.keys(ix.key);
-    const k = key(fields.map((f) => resolve(doc, f) ?? null));
-    if (c.docs.some((d) => d !== skip && indexed(db, ix, d) && key(fields.map((f) => resolve(d, f) ?? null)) === k)) {
-      const kv = Object.fromEntries(fields.map((f) => [f, resolve(doc, f) ?? null]));
+    if (!ix.unique && ix.name !== '_id_') continue;
+    const k = ixKey(db, ix, doc);
+    if (k !== null && c.docs.some((d) => d !== skip && ixKey(db, ix, d) === k)) {
+      const kv = Object.fromEntries(Object.keys(ix.key).map((f) => [f, resolve(doc, f) ?? null]));
       throw Object.assign(new MongoError(11000, `E11000 duplicate key error collection: ${ns(db, c.name)} index: ${ix.name} dup key: ${EJSON.stringify(kv)}`), { keyPattern: ix.key, keyValue: kv });
     }
   }
@@ -309,7 +315,7 @@ const commands = {
     for (const ix of cmd.indexes) {
       const spec = { v: 2, ...ix };
       if (c.indexes.some((x) => x.name === spec.name)) continue;
-      if (spec.unique) { const seen = new Set(); for (const d of c.docs.filter((x) => indexed(db, spec, x))) { const k = key(Object.keys(spec.key).map((f) => resolve(d, f) ?? null)); if (seen.has(k)) throw new MongoError(11000, `E11000 duplicate key error collection: ${ns(db, c.name)} index: ${spec.name}`); seen.add(k); } }
+      if (spec.unique) { const seen = new Set(); for (const d of c.docs) { const k = ixKey(db, spec, d); if (k !== null && seen.has(k)) throw new MongoError(11000, `E11000 duplicate key error collection: ${ns(db, c.name)} index: ${spec.name}`); seen.add(k); } }
       c.indexes.push(spec);
     }
     return { createdCollectionAutomatically: created, numIndexesBefore: before, numIndexesAfter: c.indexes.length, ok: 1 };
