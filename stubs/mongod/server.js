@@ -7,7 +7,7 @@ const { Context, evalExpr } = require('mingo/core');
 const { Aggregator } = require('mingo/aggregator');
 const { Query } = require('mingo/query');
 const { updateOne } = require('mingo/updater');
-const { resolve } = require('mingo/util');
+const { resolve, cloneDeep } = require('mingo/util');
 
 // Binary's default toString decodes UTF-8 (lossy); mingo compares custom objects by toString.
 const binToString = Binary.prototype.toString;
@@ -41,7 +41,7 @@ function $lookup(coll, expr, options) {
       const variables = evalExpr(o, expr.let || {}, options);
       docs = agg.run(docs, options.constructor.init(options).update({ root: null, variables }));
     }
-    return { ...o, [expr.as]: docs };
+    return { ...o, [expr.as]: docs.map((d) => cloneDeep(d)) };
   });
 }
 const ctx = Context.init({
@@ -109,11 +109,11 @@ function getColl(db, name, make, txn) {
   return c;
 }
 const opts = (db, processingMode = 0) => ({ context: ctx, processingMode, collectionResolver: (n) => readDocs(db, n), jsonSchemaValidator: (s) => (d) => schemaOk(s, d) });
-function readDocs(db, name, depth = 0) {
+function readDocs(db, name) {
   const c = getColl(db, name);
   if (!c) return [];
   if (!c.options.viewOn) return c.docs;
-  return new Aggregator(c.options.pipeline || [], opts(db, 1)).run(readDocs(db, c.options.viewOn, depth + 1));
+  return new Aggregator(c.options.pipeline || [], opts(db, 1)).run(readDocs(db, c.options.viewOn));
 }
 function checkValid(db, c, doc, old, cmd) {
   const o = c.options;
