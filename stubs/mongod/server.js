@@ -31,11 +31,12 @@ const vals = (v) => (v === undefined || v === null ? [null] : Array.isArray(v) ?
 function $lookup(coll, expr, options) {
   const foreign = expr.from ? options.collectionResolver(expr.from) : [];
   const agg = expr.pipeline && new Aggregator(expr.pipeline, options);
+  const fkeys = expr.localField !== undefined && foreign.map((f) => vals(resolve(f, expr.foreignField)).map(key));
   return coll.map((o) => {
     let docs = foreign;
     if (expr.localField !== undefined) {
       const local = new Set(vals(resolve(o, expr.localField)).map(key));
-      docs = docs.filter((f) => vals(resolve(f, expr.foreignField)).some((x) => local.has(key(x))));
+      docs = docs.filter((f, i) => fkeys[i].some((k) => local.has(k)));
     }
     if (agg) {
       const variables = evalExpr(o, expr.let || {}, options);
