@@ -1,6 +1,5 @@
 using Weltetor.Wildcat.Shared.Databases;
 using Weltetor.Wildcat.Shared.Enums;
-using Weltetor.Wildcat.Shared.Models.Discounts;
 using Weltetor.Wildcat.Shared.ValueObjects;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using Weltetor.Wildcat.MongoDb.Abstractions;
 using Weltetor.Wildcat.Shared.Databases;
 using Weltetor.Wildcat.Shared.Dtos;
 using Weltetor.Wildcat.Shared.Enums;
-using Weltetor.Wildcat.Shared.Models.Discounts;
 using Weltetor.Wildcat.Shared.ValueObjects;
 
 /// <inheritdoc cref="IArchiveModel" />

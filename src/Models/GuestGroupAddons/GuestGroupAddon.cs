@@ -1,6 +1,5 @@
 using Weltetor.Wildcat.MongoDb.Abstractions;
 using Weltetor.Wildcat.Shared.Databases;
-using Weltetor.Wildcat.Shared.Models.Outlets.MobileOrders.GuestGroups;
 using System;
 using System.Text.Json.Serialization;
 
