@@ -68,11 +68,8 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
             _records = new SortedDictionary<Guid, ArchiveSyncerRecord>();
             _runner = null;
         }
-
-        /// <summary>
-        /// Manager, settings and logger come from the provider; the gauge and counter only when the host registers them.
-        /// </summary>
-        public MongoDbSyncer(IServiceProvider serviceProvider) : this(serviceProvider.GetRequiredService<IMongoDBManager>(), serviceProvider.GetRequiredService<IMongoDBSettings>(), serviceProvider.GetRequiredService<ILogger>())
+        public MongoDbSyncer(IServiceProvider serviceProvider)
+            : this(serviceProvider.GetRequiredService<IMongoDBManager>(), serviceProvider.GetRequiredService<IMongoDBSettings>(), serviceProvider.GetRequiredService<ILogger>())
         {
             _serviceProvider = serviceProvider;
             _queueSize = serviceProvider.GetService<Shared.Metrics.Gauges.IGauge>();
