@@ -36,7 +36,9 @@ internal class DecimalSerializerNullable : SerializerBase<decimal?>, IMongoDbTyp
             return context.Reader.ReadInt32();
         if (bsonType == BsonType.Int64)
             return context.Reader.ReadInt64();
-        // Any other BSON type yields null.
+        // Any other BSON type is skipped and yields null.
+        if (bsonType != BsonType.String)
+            context.Reader.SkipValue();
         return null;
     }
     

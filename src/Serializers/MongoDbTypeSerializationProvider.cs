@@ -136,7 +136,11 @@ public class MongoDbTypeSerializationProvider : IBsonSerializationProvider
                 if (property.GetIsJsonIgnored() || type.BaseType?.GetProperties().Any(p => p.Name == property.Name) == true)
                     classMap.UnmapMember(property);
                 else
-                    (classMap.GetMemberMap(property.Name) ?? classMap.MapMember(property)).SetElementName(property.GetJsonPropertyName());
+                {
+                    // With its default value specified, a member missing from an older document binds as default.
+                    var memberMap = classMap.GetMemberMap(property.Name) ?? classMap.MapMember(property);
+                    memberMap.SetElementName(property.GetJsonPropertyName()).SetDefaultValue(memberMap.DefaultValue);
+                }
             }
 
             if (type.IsAbstract)

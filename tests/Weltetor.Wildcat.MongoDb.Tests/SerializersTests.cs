@@ -1,0 +1,102 @@
+using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
+using MongoDB.Bson;
+using MongoDB.Bson.Serialization;
+using Newtonsoft.Json.Linq;
+using Weltetor.Wildcat.MongoDb.Abstractions;
+using Weltetor.Wildcat.MongoDb.Serializers;
+using Xunit;
+
+namespace Weltetor.Wildcat.MongoDb.Tests;
+
+public class SerializersTests
+{
+    public SerializersTests() => MongoDbTypeSerializationProvider.RegisterDefaults();
+
+    public record Line(string Name, int? Count);
+
+    public class Stored
+    {
+        public Stored(Guid id) => Id = id;
+        public Guid Id { get; }
+    }
+
+    public class Model : Stored
+    {
+        [JsonConstructor]
+        public Model(Guid ID, decimal? price, DateOnly? day, TimeOnly? time, JsonObject data, JObject token, Dictionary<string, int> counts, IReadOnlyCollection<Line> lines) : base(ID)
+        {
+            Price = price; Day = day; Time = time; Data = data; Token = token; Counts = counts; Lines = lines;
+        }
+
+        public Model(Guid id) : this(id, null, null, null, null, null, null, null) { }
+
+        public IArchiveMetadata? ArchiveMetadata { get; set; }
+        public decimal? Price { get; }
+        public DateOnly? Day { get; }
+        public TimeOnly? Time { get; }
+        public JsonObject Data { get; }
+        public JObject Token { get; }
+        public Dictionary<string, int> Counts { get; }
+        public IReadOnlyCollection<Line> Lines { get; }
+        [JsonIgnore] public int Ignored => 1;
+    }
+
+    public class Amount { public decimal? Value { get; set; } }
+
+    internal static Model NewModel() => new(Guid.NewGuid(), 12.30m, new DateOnly(2024, 2, 29), new TimeOnly(14, 30),
+        new JsonObject { ["a"] = "x", ["b"] = new JsonArray(1, true) }, JObject.Parse("{\"q\":[1,\"s\"]}"),
+        new Dictionary<string, int> { ["k"] = 3 }, [new Line("l", 2), new Line("m", null)])
+    {
+        ArchiveMetadata = BsonSerializer.Deserialize<IArchiveMetadata>(new BsonDocument
+        {
+            ["Version"] = "1.2", ["ServiceName"] = "svc", ["TypeName"] = "Model", ["Data"] = new BsonDocument("SyncTime", "t"),
+            ["Tags"] = new BsonDocument("a", "b"), ["Modified"] = new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc)
+        })
+    };
+
+    [Fact]
+    public void Model_RoundTripsThroughBson_WithTheStorageConventions()
+    {
+        var model = NewModel();
+        var document = model.ToBsonDocument();
+        var back = BsonSerializer.Deserialize<Model>(document);
+
+        Assert.Equal(["ArchiveMetadata", "Counts", "Data", "Day", "Id", "Lines", "Price", "Time", "Token"], document.Names.Order(StringComparer.Ordinal));
+        Assert.Equal(BsonBinarySubType.UuidStandard, document["Id"].AsBsonBinaryData.SubType);
+        Assert.Equal(BsonType.Decimal128, document["Price"].BsonType);
+        Assert.Equal(new DateTime(2024, 2, 29, 0, 0, 0, DateTimeKind.Utc), document["Day"].ToUniversalTime());
+        Assert.Equal(new BsonDocument("k", 3), document["Counts"]);
+        Assert.False(document["ArchiveMetadata"].AsBsonDocument.Contains("_t"));
+        Assert.Equal(model.Id, back.Id);
+        Assert.Equal((model.Price, model.Day, model.Time), (back.Price, back.Day, back.Time));
+        Assert.Equal(model.Data.ToJsonString(), back.Data.ToJsonString());
+        Assert.True(JToken.DeepEquals(model.Token, back.Token));
+        Assert.Equal(model.Counts, back.Counts);
+        Assert.Equal(model.Lines, back.Lines);
+        Assert.IsType<MongoDbArchiveMetadata>(back.ArchiveMetadata);
+        Assert.Equal((new Version(1, 2), "b", "t", model.ArchiveMetadata!.Modified), (back.ArchiveMetadata.Version, back.ArchiveMetadata.Tags["a"],
+            (string?)back.ArchiveMetadata.Data["SyncTime"], back.ArchiveMetadata.Modified));
+    }
+
+    [Fact]
+    public void Model_MissingElementsOfAnOlderDocument_BindAsDefault()
+    {
+        var id = Guid.NewGuid();
+        var back = BsonSerializer.Deserialize<Model>(new BsonDocument { ["Id"] = new BsonBinaryData(id, GuidRepresentation.Standard), ["_id"] = 1, ["Gone"] = 2 });
+
+        Assert.Equal((id, null, null), (back.Id, back.Price, back.Lines));
+    }
+
+    public static TheoryData<BsonValue, decimal?> StoredDecimals => new()
+    {
+        { new Decimal128(1.25m), 1.25m }, { "2.5", 2.5m }, { "x", null }, { 0.5, 0.5m }, { 3, 3m }, { 4L, 4m }, { BsonNull.Value, null }, { true, null }
+    };
+
+    [Theory]
+    [MemberData(nameof(StoredDecimals))]
+    public void NullableDecimal_ReadsTheStoredForms(BsonValue stored, decimal? expected)
+    {
+        Assert.Equal(expected, BsonSerializer.Deserialize<Amount>(new BsonDocument("Value", stored)).Value);
+    }
+}
