@@ -19,6 +19,8 @@ public class MongoDbValidationSchemaManager
 
     public MongoDbValidationSchemaManager(TypeMapResolver? typeMapResolver = null, AbstractionTypeResolver? abstractionTypeResolver = null)
     {
+        // The schema follows the registered serializers, so they are registered first.
+        MongoDbTypeSerializationProvider.RegisterDefaults();
         _typeMapResolver = typeMapResolver ?? MongoDbTypeSerializationProvider.Default.TryGetTypeMap;
         _abstractionTypeResolver = abstractionTypeResolver ?? MongoDbTypeSerializationProvider.ResolveAbstraction;
     }

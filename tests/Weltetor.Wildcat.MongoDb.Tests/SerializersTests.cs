@@ -1,7 +1,10 @@
 using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 using MongoDB.Bson;
+using Autofac;
 using MongoDB.Bson.Serialization;
+using MongoDB.Driver;
+using Weltetor.Wildcat.MongoDb.Models.ApiTokens;
 using Newtonsoft.Json.Linq;
 using Weltetor.Wildcat.MongoDb.Abstractions;
 using Weltetor.Wildcat.MongoDb.Serializers;
@@ -98,5 +101,50 @@ public class SerializersTests
     public void NullableDecimal_ReadsTheStoredForms(BsonValue stored, decimal? expected)
     {
         Assert.Equal(expected, BsonSerializer.Deserialize<Amount>(new BsonDocument("Value", stored)).Value);
+    }
+}
+
+[Collection("mongo")]
+public class SerializersDatabaseTests(MongoFixture fixture)
+{
+    [Fact]
+    public async Task Model_RoundTripsThroughTheDatabase_AndTheSchemaRefusesAWrongType()
+    {
+        var database = new MongoClient(fixture.ConnectionString).GetDatabase(MongoFixture.DatabaseName);
+        var schema = new MongoDbValidationSchemaManager().CreateValidationSchemaFromType(typeof(SerializersTests.Model));
+        await database.CreateCollectionAsync("SerializerModels", new CreateCollectionOptions<BsonDocument> { Validator = new BsonDocument("$jsonSchema", schema) });
+        var collection = database.GetCollection<SerializersTests.Model>("SerializerModels");
+        var model = SerializersTests.NewModel();
+
+        await collection.InsertOneAsync(model);
+        await collection.InsertOneAsync(new SerializersTests.Model(Guid.NewGuid()));
+        var back = await collection.Find(i => i.Id == model.Id).SingleAsync();
+
+        Assert.Equal((model.Price, model.Day, model.Time), (back.Price, back.Day, back.Time));
+        Assert.Equal(model.Lines, back.Lines);
+        Assert.Equal(model.ArchiveMetadata!.TypeName, back.ArchiveMetadata!.TypeName);
+        foreach (var (name, value) in new (string, BsonValue)[] { ("Price", true), ("Day", "2024-01-01"), ("Lines", new BsonArray { 1 }), ("Counts", 1), ("Id", "x") })
+        {
+            var wrong = model.ToBsonDocument().Set(name, value).Set("Id", name == "Id" ? value : new BsonBinaryData(Guid.NewGuid(), GuidRepresentation.Standard));
+            var error = await Assert.ThrowsAsync<MongoWriteException>(() => database.GetCollection<BsonDocument>("SerializerModels").InsertOneAsync(wrong));
+            Assert.Equal(121, error.WriteError.Code);
+        }
+    }
+
+    [Fact]
+    public async Task ArchiveModel_StoredThroughTheLibrary_KeepsIdAndFitsItsSchema()
+    {
+        var token = new ApiToken(Guid.NewGuid(), Guid.NewGuid(), null, DateTime.UtcNow, DateTime.UtcNow, null, "token", Guid.NewGuid(), false);
+        using (var scope = fixture.Container.BeginLifetimeScope())
+        {
+            var connection = scope.Resolve<IMongoDBConnection>();
+            await (await connection.GetCollectionAsync<ApiToken>(default)).InsertAsync(token, default);
+            await connection.SaveChangesAsync(default);
+        }
+
+        var stored = await new MongoClient(fixture.ConnectionString).GetDatabase(MongoFixture.DatabaseName)
+            .GetCollection<BsonDocument>("ApiToken").Find(new BsonDocument("Id", new BsonBinaryData(token.Id, GuidRepresentation.Standard))).SingleAsync();
+        Assert.Equal("token", stored["Name"]);
+        Assert.Equal("ApiToken", stored["ArchiveMetadata"]["TypeName"]);
     }
 }
