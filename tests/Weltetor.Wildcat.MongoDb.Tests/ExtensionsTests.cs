@@ -28,17 +28,17 @@ public class ExtensionsTests
         [JsonProperty(""), JsonPropertyName("sj")] public int EmptyNewtonsoft { get; set; }
         [DatabaseModelMetadata(FieldAlias = "al", LowerCase = true, Prefix = "x")] public int Alias { get; set; }
         [DatabaseModelMetadata(LowerCase = true, Prefix = "x")] public int Id { get; set; }
-        public Lowered ByType { get; set; }
+        public Lowered? ByType { get; set; }
     }
 
-    public class Inner { public string Author { get; set; } public int? Pages { get; set; } }
+    public class Inner { public string? Author { get; set; } public int? Pages { get; set; } }
 
     public class Outer
     {
-        [JsonPropertyName("title")] public string Name { get; set; }
-        public Inner Meta { get; set; }
-        public List<Inner> Items { get; set; }
-        public Dictionary<string, int> Counts { get; set; }
+        [JsonPropertyName("title")] public string? Name { get; set; }
+        public Inner? Meta { get; set; }
+        public List<Inner>? Items { get; set; }
+        public Dictionary<string, int>? Counts { get; set; }
         public decimal? Price { get; set; }
         [Newtonsoft.Json.JsonIgnore] public int Hidden { get; set; }
     }

@@ -32,7 +32,7 @@ public class SerializersTests
             Price = price; Day = day; Time = time; Data = data; Token = token; Counts = counts; Lines = lines;
         }
 
-        public Model(Guid id) : this(id, null, null, null, null, null, null, null) { }
+        public Model(Guid id) : this(id, null, null, null, null!, null!, null!, null!) { }
 
         public IArchiveMetadata? ArchiveMetadata { get; set; }
         public decimal? Price { get; }
