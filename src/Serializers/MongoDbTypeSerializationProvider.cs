@@ -158,7 +158,7 @@ public class MongoDbTypeSerializationProvider : IBsonSerializationProvider
         }
 
         /// <summary>
-        /// The property of that name (any case) declared furthest down the base types, the one stored.
+        /// The property of that name (any case) on the most basic type declaring it: the class map that stores it.
         /// </summary>
         private static PropertyInfo? GetStoredProperty(Type? type, string name)
         {
