@@ -9,10 +9,6 @@ namespace Weltetor.Wildcat.MongoDb.Abstractions;
 public interface IMongoDbAchiveModelProvider<T> where T: IArchiveModel
 {
     Task<IEnumerable<T>> GetAllAsync(int nth, CancellationToken cancellationToken);
-    /// <summary>
-    /// Asked once a page by the full sync; by default it asks GetAllAsync for page context.Nth.
-    /// </summary>
-    Task<IEnumerable<T>> SyncGetAllAsync(IMongoDbSyncContext context, CancellationToken cancellationToken) => GetAllAsync((int)context.Nth, cancellationToken);
     Task<T> GetFirstAsync(Guid id, CancellationToken cancellationToken);
     /// <summary>
     /// Called by the full sync once per page; asks GetAllAsync for page context.Nth unless overridden.
