@@ -13,6 +13,7 @@ using Weltetor.Wildcat.MongoDb.Models.Companies.MemberCompanyDetails;
 using Weltetor.Wildcat.MongoDb.Models.IdentityUsers;
 using Weltetor.Wildcat.MongoDb.Models.Outlets;
 using Weltetor.Wildcat.MongoDb.Models.PermissionGroups;
+using Weltetor.Wildcat.MongoDb.Models.PurchaseProducts;
 using Weltetor.Wildcat.MongoDb.Models.Tenants;
 using Weltetor.Wildcat.MongoDb.Models.TenantUsers;
 using Weltetor.Wildcat.MongoDb.Services.Permissions;
@@ -85,6 +86,7 @@ public class TestModels : IMongoDbModels
         await register.RegisterModelAsync<TenantUser>(cancellationToken);
         await register.RegisterModelAsync<AdminUser>(cancellationToken);
         await register.RegisterModelAsync<PermissionGroup>(cancellationToken);
+        await register.RegisterModelAsync<PurchaseProduct>(cancellationToken);
         await register.RegisterViewModelAsync<MongoDbPermissionUser>(cancellationToken);
         await register.RegisterViewModelAsync<MemberCompanyDetail>(cancellationToken);
     }

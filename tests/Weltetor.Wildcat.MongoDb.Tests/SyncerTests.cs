@@ -18,13 +18,13 @@ namespace Weltetor.Wildcat.MongoDb.Tests;
 [Collection("mongo")]
 public class SyncerTests(MongoFixture fixture)
 {
-    private static readonly PricePerUnit Price = new(new Money(10m, default));
+    private static readonly PricePerUnit TenCrowns = new(new Money(10m, default));
 
     private IMongoDbSyncer Syncer => fixture.Container.Resolve<IMongoDbSyncer>();
 
     private static ApiToken Token(Guid? id = null, string name = "token") => new(id ?? Guid.NewGuid(), Guid.NewGuid(), null, DateTime.UtcNow, DateTime.UtcNow, null, name, Guid.NewGuid(), false);
 
-    private static PurchaseProduct Product() => new(Guid.NewGuid(), new OrderedProduct(default, false), Price, Price, false, false, null, [], [], [], [], [], [], [], []);
+    private static PurchaseProduct Product() => new(Guid.NewGuid(), new OrderedProduct(default, false), TenCrowns, TenCrowns, false, false, null, [], [], [], [], [], [], [], []);
 
     private async Task SyncAsync(params IArchiveModel[] models)
     {
@@ -45,7 +45,8 @@ public class SyncerTests(MongoFixture fixture)
     {
         b.RegisterInstance(new MongoDBSettings { ConnectionString = fixture.ConnectionString, SyncerBoundedChannelMaxCapacity = 1, SyncerPolicy = policy }).As<IMongoDBSettings>();
         b.RegisterInstance(new Locks(lockFree)).As<ILockManager>();
-        b.Register(c => new MongoDbSyncer(c.Resolve<IServiceProvider>())).SingleInstance();
+        b.Register(c => new Scopes(c.Resolve<ILifetimeScope>())).As<IServiceScopeFactory>().ExternallyOwned();
+        b.Register(c => new MongoDbSyncer(c.Resolve<IServiceProvider>())).InstancePerLifetimeScope();
     });
 
     [Fact]
@@ -191,6 +192,16 @@ public class SyncerTests(MongoFixture fixture)
         public void Dispose() { }
     }
 
+    /// <summary>
+    /// Opens service scopes under the test's scope (Autofac's factory opens them on the root), so the syncer finds its locks there.
+    /// </summary>
+    private sealed class Scopes(ILifetimeScope scope) : IServiceScopeFactory, IServiceScope
+    {
+        public IServiceProvider ServiceProvider => scope.Resolve<IServiceProvider>();
+        public IServiceScope CreateScope() => new Scopes(scope.BeginLifetimeScope());
+        public void Dispose() => scope.Dispose();
+    }
+
     private sealed class LazyTokens(Func<IServiceScope, Task<IEnumerable<IArchiveModel>>> load) : ILazyLoadedArchivable
     {
         public Guid Id { get; } = Guid.NewGuid();
@@ -201,7 +212,7 @@ public class SyncerTests(MongoFixture fixture)
     /// <summary>
     /// Not registered, so queueing it throws.
     /// </summary>
-    private sealed class LooseProduct() : PurchaseProduct(Guid.NewGuid(), new OrderedProduct(default, false), Price, Price, false, false, null, [], [], [], [], [], [], [], []);
+    private sealed class LooseProduct() : PurchaseProduct(Guid.NewGuid(), new OrderedProduct(default, false), SyncerTests.TenCrowns, SyncerTests.TenCrowns, false, false, null, [], [], [], [], [], [], [], []);
 }
 
 /// <summary>
