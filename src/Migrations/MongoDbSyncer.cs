@@ -267,8 +267,9 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
         {
             CheckRun(cancellationToken);
             int nth = 0;
-            // The delay grows by 1 ms per pass, capped at 100 ms.
-            while (!IsIdle || QueueLength > 0)
+            // The delay grows by 1 ms per pass, capped at 100 ms. A batch still in the channel
+            // counts too, since a commit may have reset the count after it was queued.
+            while (!IsIdle || QueueLength > 0 || _channel.Reader.Count > 0)
             {
                 await Task.Delay(Math.Min(++nth, 100), cancellationToken);
             }
