@@ -6,6 +6,7 @@ using Serilog;
 using System.Text.Json.Nodes;
 using System.Threading.Channels;
 using Weltetor.Wildcat.MongoDb.Abstractions;
+using ChangeStreamOperationType = Weltetor.Wildcat.MongoDb.Abstractions.ChangeStreamOperationType;
 
 namespace Weltetor.Wildcat.MongoDb
 {

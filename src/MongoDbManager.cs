@@ -39,6 +39,8 @@ namespace Weltetor.Wildcat.MongoDb
 
         public IMongoDbModelRegister GetModelRegister() => _mongoDbModelRegister;
 
+        internal IMongoDatabase Database => _database;
+
         public void Dispose() => _mongoClient.Dispose();
     }
 }

@@ -4,6 +4,7 @@ using Weltetor.Wildcat.MongoDb.Services;
 using Weltetor.Wildcat.Shared.Dtos;
 using Autofac;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
@@ -84,6 +85,8 @@ namespace Weltetor.Wildcat.MongoDb.Autofac
             builder.RegisterAssemblyTypes(AppDomain.CurrentDomain.GetAssemblies()).AsClosedTypesOf(typeof(IMongoDbAchiveModelProvider<>)).AsImplementedInterfaces().InstancePerLifetimeScope();
 
             // Pins the IServiceProvider constructor so Autofac does not pick another overload.
+            builder.RegisterType<MongoDbChangeWatcher>().As<IHostedService>().SingleInstance();
+
             builder.RegisterType<MongoDbSyncer>().UsingConstructor(typeof(IServiceProvider)).As<IMongoDbSyncer>().SingleInstance();
 
         }

@@ -54,10 +54,11 @@ public class MongoFixture : IDisposable
         var builder = new ContainerBuilder();
         builder.Populate(new ServiceCollection());
         builder.RegisterModule(new MongoDbModule<TestModels>());
-        builder.RegisterInstance(new MongoDBSettings { ConnectionString = ConnectionString, DatabaseNameOverride = DatabaseName }).As<IMongoDBSettings>();
+        builder.RegisterInstance(new MongoDBSettings { ConnectionString = ConnectionString, DatabaseNameOverride = DatabaseName, WatchCollections = new() { "Tenant" } }).As<IMongoDBSettings>();
         builder.RegisterInstance(new LoggerConfiguration().CreateLogger()).As<ILogger>();
         builder.RegisterType<TestEnvironment>().As<IEnvironmentService>();
         builder.RegisterType<TestLockManager>().As<ILockManager>().SingleInstance();
+        builder.RegisterType<ChangeFeed.TestChangeConsumer>().As<IMongoDBChangeConsumerService>().AsSelf().SingleInstance();
         Container = builder.Build();
     }
 
