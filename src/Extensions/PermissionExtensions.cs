@@ -29,7 +29,7 @@ namespace Weltetor.Wildcat.MongoDb.Extensions
         public static ContainerBuilder AddPermissions<T>(this ContainerBuilder builder) where T : Weltetor.Wildcat.Shared.Services.Permissions.IUserIdProvider
         {
             builder.RegisterType<T>().As<Weltetor.Wildcat.Shared.Services.Permissions.IUserIdProvider>().InstancePerLifetimeScope();
-            builder.RegisterType<Weltetor.Wildcat.Shared.Services.Permissions.PermissionService>().As<Weltetor.Wildcat.Shared.Services.Permissions.IPermissionService>().InstancePerLifetimeScope();
+            builder.RegisterType<Weltetor.Wildcat.MongoDb.Services.Permissions.PermissionService>().As<Weltetor.Wildcat.Shared.Services.Permissions.IPermissionService>().InstancePerLifetimeScope();
             builder.RegisterType<MongoDbPermissionUserProvider>().As<Weltetor.Wildcat.Shared.Services.Permissions.IPermissionUserProvider>().InstancePerLifetimeScope();
             return builder;
         }

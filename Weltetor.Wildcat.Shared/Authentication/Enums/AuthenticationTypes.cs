@@ -2,4 +2,5 @@ namespace Weltetor.Wildcat.Shared.Authentication.Enums;
 
 public enum AuthenticationTypes
 {
+    Pin
 }

@@ -1,7 +1,6 @@
-using Weltetor.Wildcat.Domain.Abstractions.Exceptions;
-using Weltetor.Wildcat.Domain.Abstractions.Services.Outlets;
-using Weltetor.Wildcat.Domain.Abstractions.Services.Permissions;
-using Weltetor.Wildcat.Domain.Abstractions.Services.Permissions.Dtos;
+using Weltetor.Wildcat.Shared.Exceptions;
+using Weltetor.Wildcat.Shared.Services.Permissions;
+using Weltetor.Wildcat.Shared.Services.Permissions.Dtos;
 
 namespace Weltetor.Wildcat.MongoDb.Services.Permissions;
 
@@ -41,14 +40,14 @@ public class PermissionService : IPermissionService
                 return new PermissionCheckResult(permissionUser!, permissionTenantUser);
             }
 
-            if (!string.IsNullOrEmpty(command.PinOverride))
+            if (!string.IsNullOrEmpty(command.PinOverride) && outlet != null)
             {
                 var permissionUsers = await _permissionUserProvider.GetPermissionUsersByPinAsync(
                     command.PinOverride, outlet!.TenantId, outlet.Id, cancellationToken);
 
                 // The first PIN match that passes is returned. Which one that is depends on the
                 // order the provider returns.
-                foreach (MongoDbPermissionUser enumeratedPermissionUser in permissionUsers)
+                foreach (var enumeratedPermissionUser in permissionUsers)
                 {
                     if (CheckPermission(enumeratedPermissionUser, outlet, permissionId, out permissionTenantUser))
                     {
