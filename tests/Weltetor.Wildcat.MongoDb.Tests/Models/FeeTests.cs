@@ -8,10 +8,10 @@ public class FeeTests
     private static Guid G(int n) => new(n, 0, 0, new byte[8]);
 
     private static FeeOutletSettings Setting(int outlet, int? account) =>
-        new(Guid.NewGuid(), G(outlet), account is null ? null : G(account.Value), default!, null, null, null, null, null);
+        new(Guid.NewGuid(), G(outlet), account is null ? null : G(account.Value), default!, "", "", "", "", "");
 
     private static Fee CreateFee(params FeeOutletSettings[]? settings) =>
-        new(Guid.NewGuid(), DateTime.UtcNow, DateTime.UtcNow, Guid.NewGuid(), "Fee", default!, default!, null, [], settings);
+        new(Guid.NewGuid(), DateTime.UtcNow, DateTime.UtcNow, Guid.NewGuid(), "Fee", default!, default!, null, [], settings!);
 
     // Outlet 1: accounts 11, none, 12; outlet 2: none, 13, 11.
     private static readonly Fee Sample = CreateFee(
