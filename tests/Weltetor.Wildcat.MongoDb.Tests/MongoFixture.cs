@@ -7,6 +7,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Serilog;
 using Weltetor.Wildcat.MongoDb.Abstractions;
 using Weltetor.Wildcat.MongoDb.Autofac;
+using Weltetor.Wildcat.MongoDb.Extensions;
 using Weltetor.Wildcat.MongoDb.Models.AdminUsers;
 using Weltetor.Wildcat.MongoDb.Models.ApiTokens;
 using Weltetor.Wildcat.MongoDb.Models.Companies.MemberCompanyDetails;
@@ -15,7 +16,6 @@ using Weltetor.Wildcat.MongoDb.Models.Outlets;
 using Weltetor.Wildcat.MongoDb.Models.PermissionGroups;
 using Weltetor.Wildcat.MongoDb.Models.Tenants;
 using Weltetor.Wildcat.MongoDb.Models.TenantUsers;
-using Weltetor.Wildcat.MongoDb.Services.Permissions;
 using Weltetor.Wildcat.Shared.Services;
 using Weltetor.Wildcat.Shared.Services.Locking;
 using Xunit;
@@ -58,6 +58,7 @@ public class MongoFixture : IDisposable
         builder.RegisterInstance(new LoggerConfiguration().CreateLogger()).As<ILogger>();
         builder.RegisterType<TestEnvironment>().As<IEnvironmentService>();
         builder.RegisterType<TestLockManager>().As<ILockManager>().SingleInstance();
+        builder.AddPermissions<TestUserIdProvider>();
         Container = builder.Build();
     }
 
@@ -85,7 +86,7 @@ public class TestModels : IMongoDbModels
         await register.RegisterModelAsync<TenantUser>(cancellationToken);
         await register.RegisterModelAsync<AdminUser>(cancellationToken);
         await register.RegisterModelAsync<PermissionGroup>(cancellationToken);
-        await register.RegisterViewModelAsync<MongoDbPermissionUser>(cancellationToken);
+        await register.RegisterPermissionModels(cancellationToken);
         await register.RegisterViewModelAsync<MemberCompanyDetail>(cancellationToken);
     }
 }

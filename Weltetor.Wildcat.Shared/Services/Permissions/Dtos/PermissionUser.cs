@@ -1,8 +1,9 @@
+using Weltetor.Wildcat.Shared.Dtos;
 using Weltetor.Wildcat.Shared.ValueObjects;
 
 namespace Weltetor.Wildcat.Shared.Services.Permissions.Dtos;
 
-public class PermissionUser
+public class PermissionUser : IDto
 {
     public PermissionUser(Guid identityUserId, IReadOnlyCollection<PermissionUserAuthentication> authentications, PersonalName name, string email,
         bool isAdmin, IReadOnlyCollection<PermissionTenantUser> tenantUsers, IReadOnlyCollection<PermissionOutlet> outlets,
