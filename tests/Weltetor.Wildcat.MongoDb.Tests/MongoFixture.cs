@@ -7,6 +7,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Serilog;
 using Weltetor.Wildcat.MongoDb.Abstractions;
 using Weltetor.Wildcat.MongoDb.Autofac;
+using Weltetor.Wildcat.MongoDb.Extensions;
 using Weltetor.Wildcat.MongoDb.Models.AdminUsers;
 using Weltetor.Wildcat.MongoDb.Models.ApiTokens;
 using Weltetor.Wildcat.MongoDb.Models.Companies.MemberCompanyDetails;
@@ -16,7 +17,6 @@ using Weltetor.Wildcat.MongoDb.Models.PermissionGroups;
 using Weltetor.Wildcat.MongoDb.Models.PurchaseProducts;
 using Weltetor.Wildcat.MongoDb.Models.Tenants;
 using Weltetor.Wildcat.MongoDb.Models.TenantUsers;
-using Weltetor.Wildcat.MongoDb.Services.Permissions;
 using Weltetor.Wildcat.Shared.Services;
 using Weltetor.Wildcat.Shared.Services.Locking;
 using Xunit;
@@ -55,10 +55,12 @@ public class MongoFixture : IDisposable
         var builder = new ContainerBuilder();
         builder.Populate(new ServiceCollection());
         builder.RegisterModule(new MongoDbModule<TestModels>());
-        builder.RegisterInstance(new MongoDBSettings { ConnectionString = ConnectionString, DatabaseNameOverride = DatabaseName }).As<IMongoDBSettings>();
+        builder.RegisterInstance(new MongoDBSettings { ConnectionString = ConnectionString, DatabaseNameOverride = DatabaseName, WatchCollections = new() { "Tenant" } }).As<IMongoDBSettings>();
         builder.RegisterInstance(new LoggerConfiguration().CreateLogger()).As<ILogger>();
         builder.RegisterType<TestEnvironment>().As<IEnvironmentService>();
         builder.RegisterType<TestLockManager>().As<ILockManager>().SingleInstance();
+        builder.RegisterType<ChangeFeed.TestChangeConsumer>().As<IMongoDBChangeConsumerService>().AsSelf().SingleInstance();
+        builder.AddPermissions<TestUserIdProvider>();
         Container = builder.Build();
     }
 
@@ -87,7 +89,7 @@ public class TestModels : IMongoDbModels
         await register.RegisterModelAsync<AdminUser>(cancellationToken);
         await register.RegisterModelAsync<PermissionGroup>(cancellationToken);
         await register.RegisterModelAsync<PurchaseProduct>(cancellationToken);
-        await register.RegisterViewModelAsync<MongoDbPermissionUser>(cancellationToken);
+        await register.RegisterPermissionModels(cancellationToken);
         await register.RegisterViewModelAsync<MemberCompanyDetail>(cancellationToken);
     }
 }
