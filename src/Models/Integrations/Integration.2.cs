@@ -9,7 +9,7 @@ using System.Text.Json.Serialization;
 namespace Weltetor.Wildcat.MongoDb.Models.Integrations;
 
 /// <summary>
-/// Stored in the Integration collection at model version 1.1. This is a generic envelope: Type
+/// Stored in the Integration collection at model version 1.2. This is a generic envelope: Type
 /// tells which concrete settings class the JSON in Settings holds.
 /// </summary>
 public partial class Integration : IArchiveModel
