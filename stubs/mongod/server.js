@@ -45,9 +45,14 @@ function $lookup(coll, expr, options) {
     return { ...o, [expr.as]: docs.map((d) => cloneDeep(d)) };
   });
 }
+// In expressions MongoDB tells a missing field from null ($eq: ['$missing', null] is false), and
+// $setUnion gives null when an argument is null or missing.
+const X = require('mingo/operators/expression');
+const missingApart = (f, apart) => (o, e, opt) => { const [a, b] = evalExpr(o, e, opt); return (a === undefined) !== (b === undefined) ? apart : X[f](o, e, opt); };
 const ctx = Context.init({
   accumulator: require('mingo/operators/accumulator'),
-  expression: require('mingo/operators/expression'),
+  expression: { ...X, $eq: missingApart('$eq', false), $ne: missingApart('$ne', true),
+    $setUnion: (o, e, opt) => (Array.isArray(e) && evalExpr(o, e, opt).some((v) => v == null) ? null : X.$setUnion(o, e, opt)) },
   pipeline: { ...require('mingo/operators/pipeline'), $lookup },
   projection: require('mingo/operators/projection'),
   query: require('mingo/operators/query'),
@@ -65,8 +70,8 @@ function bsonTypeOf(v) {
   if (v instanceof Binary) return ['binData'];
   if (v instanceof ObjectId) return ['objectId'];
   if (v instanceof Decimal128) return ['decimal', 'number'];
-  if (v instanceof Long) return ['long', 'number'];
   if (v instanceof Timestamp) return ['timestamp'];
+  if (v instanceof Long) return ['long', 'number'];
   if (v instanceof RegExp || v?._bsontype === 'BSONRegExp') return ['regex'];
   if (v?._bsontype) return [v._bsontype.toLowerCase()];
   return ['object'];
@@ -155,8 +160,13 @@ function txnOf(cmd) {
   let s = sessions.get(id);
   const n = Number(cmd.txnNumber);
   if (cmd.startTransaction) { if (s) rollback(s); s = { txnNumber: n, undo: [], events: [] }; sessions.set(id, s); }
-  if (!s || s.txnNumber !== n) throw new MongoError(251, `Transaction ${n} has been aborted or is not in progress`);
+  if (!s || s.txnNumber !== n || s.aborted) throw new MongoError(251, `Transaction ${n} has been aborted or is not in progress`);
   return s;
+}
+// A statement that fails inside a transaction aborts it, as MongoDB does.
+function abortOnError(cmd) {
+  const s = cmd.autocommit === false && cmd.lsid && sessions.get(cmd.lsid.id.toString('hex'));
+  if (s && s.txnNumber === Number(cmd.txnNumber)) { rollback(s); s.aborted = true; }
 }
 function rollback(s) { while (s.undo.length) s.undo.pop()(); s.events = []; }
 function emit(db, c, op, before, after, txn) {
@@ -169,12 +179,12 @@ function publish(evs) {
   for (const w of waiters) w();
 }
 function write(db, c, old, neu, txn, op) {
-  if (old && neu) c.docs[c.docs.indexOf(old)] = neu;
+  const at = c.docs.indexOf(old);
+  if (old && neu) c.docs[at] = neu;
   else if (neu) c.docs.push(neu);
-  else c.docs.splice(c.docs.indexOf(old), 1);
+  else c.docs.splice(at, 1);
   if (txn) txn.undo.push(() => {
-    const i = c.docs.indexOf(neu || old);
-    if (old && neu) c.docs[i] = old; else if (neu) c.docs.splice(i, 1); else c.docs.push(old);
+    if (neu) c.docs.splice(c.docs.indexOf(neu), 1, ...(old ? [old] : [])); else c.docs.splice(at, 0, old);
   });
   emit(db, c, op, old, neu, txn);
 }
@@ -188,7 +198,7 @@ function changeDoc(ev, cur) {
     d.updateDescription = { updatedFields, removedFields, truncatedArrays: [] };
     if (cur.fullDocument && cur.fullDocument !== 'default') d.fullDocument = ev.c.docs.find((x) => key(x._id) === key(ev.after._id)) ?? null;
   } else if (ev.op !== 'delete') d.fullDocument = ev.after;
-  if (ev.op !== 'insert' && ['whenAvailable', 'required'].includes(cur.fullDocumentBeforeChange)) d.fullDocumentBeforeChange = ev.before;
+  if (ev.op !== 'insert' && ['whenAvailable', 'required'].includes(cur.fullDocumentBeforeChange)) d.fullDocumentBeforeChange = ev.c.options.changeStreamPreAndPostImages?.enabled ? ev.before : null;
   return d;
 }
 
@@ -287,14 +297,14 @@ const commands = {
     const d = getDb(db, true);
     if (d.has(cmd.create)) throw new MongoError(48, `Collection ${ns(db, cmd.create)} already exists.`);
     const o = {};
-    for (const k of ['validator', 'validationLevel', 'validationAction', 'viewOn', 'pipeline', 'capped', 'size', 'max', 'collation']) if (cmd[k] !== undefined) o[k] = cmd[k];
+    for (const k of ['validator', 'validationLevel', 'validationAction', 'viewOn', 'pipeline', 'capped', 'size', 'max', 'collation', 'changeStreamPreAndPostImages']) if (cmd[k] !== undefined) o[k] = cmd[k];
     d.set(cmd.create, newColl(cmd.create, o));
     return { ok: 1 };
   },
   collMod(cmd, db) {
     const c = getColl(db, cmd.collMod);
     if (!c) throw new MongoError(26, 'ns does not exist');
-    for (const k of ['validator', 'validationLevel', 'validationAction', 'viewOn', 'pipeline']) if (cmd[k] !== undefined) c.options[k] = cmd[k];
+    for (const k of ['validator', 'validationLevel', 'validationAction', 'viewOn', 'pipeline', 'changeStreamPreAndPostImages']) if (cmd[k] !== undefined) c.options[k] = cmd[k];
     return { ok: 1 };
   },
   drop(cmd, db) {
@@ -439,8 +449,11 @@ async function run(cmd, conn) {
   try {
     const f = commands[name];
     if (!f) throw new MongoError(59, `no such command: '${name}'`);
-    return await f(cmd, db, conn);
+    const r = await f(cmd, db, conn);
+    if (r.writeErrors) abortOnError(cmd);
+    return r;
   } catch (e) {
+    abortOnError(cmd);
     const code = e instanceof MongoError ? e.code : 1;
     if (!(e instanceof MongoError)) console.error(e);
     return { ok: 0, errmsg: e.message, code, codeName: CODE_NAMES[code] || 'InternalError' };
