@@ -21,7 +21,7 @@ Decimal128.prototype.toString = function () {
 };
 
 class MongoError extends Error { constructor(code, msg) { super(msg); this.code = code; } }
-const CODE_NAMES = { 11000: 'DuplicateKey', 121: 'DocumentValidationFailure', 48: 'NamespaceExists', 26: 'NamespaceNotFound', 59: 'CommandNotFound', 43: 'CursorNotFound', 166: 'CommandNotSupportedOnView', 2: 'BadValue', 251: 'NoSuchTransaction' };
+const CODE_NAMES = { 11000: 'DuplicateKey', 121: 'DocumentValidationFailure', 48: 'NamespaceExists', 26: 'NamespaceNotFound', 59: 'CommandNotFound', 43: 'CursorNotFound', 166: 'CommandNotSupportedOnView', 2: 'BadValue', 251: 'NoSuchTransaction', 85: 'IndexOptionsConflict', 86: 'IndexKeySpecsConflict' };
 const key = (v) => EJSON.stringify(v === undefined ? null : v, { relaxed: false });
 const clone = (v) => BSON.deserialize(BSON.serialize({ v }, { ignoreUndefined: true })).v;
 
@@ -325,7 +325,9 @@ const commands = {
     const before = c.indexes.length;
     for (const ix of cmd.indexes) {
       const spec = { v: 2, ...ix };
-      if (c.indexes.some((x) => x.name === spec.name)) continue;
+      const same = c.indexes.find((x) => x.name === spec.name || key(x.key) === key(spec.key));
+      if (same && (same.name !== spec.name || key(same.key) !== key(spec.key) || !!same.unique !== !!spec.unique)) throw new MongoError(same.name === spec.name ? 86 : 85, `An existing index has the same ${same.name === spec.name ? 'name' : 'key pattern'} as the requested index: ${same.name}`);
+      if (same) continue;
       if (spec.unique) { const seen = new Set(); for (const d of c.docs) { const k = ixKey(db, spec, d); if (k !== null && seen.has(k)) throw new MongoError(11000, `E11000 duplicate key error collection: ${ns(db, c.name)} index: ${spec.name}`); seen.add(k); } }
       c.indexes.push(spec);
     }
