@@ -79,6 +79,7 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
         {
             ObjectDisposedException.ThrowIf(_disposedValue, this);
             CheckRun(cancellationToken);
+            long count = 0;
             foreach (ILazyLoadedArchivable archiveModel in archiveModels)
             {
                 if (!_records.ContainsKey(archiveModel.GetLazyLoadedType().GUID)) {
@@ -87,8 +88,11 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
 
                 // This counts items, not batches, and the count is taken before the write. The
                 // sequence is enumerated here and again by the worker.
-                Interlocked.Increment(ref _queueLength);
+                count++;
             }
+
+            // Counted once every item passed, so a refused call leaves no count behind.
+            Interlocked.Add(ref _queueLength, count);
 
             return WriteToQueueAsync(archiveModels, false, cancellationToken);
         }
@@ -96,6 +100,7 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
         {
             ObjectDisposedException.ThrowIf(_disposedValue, this);
             CheckRun(cancellationToken);
+            long count = 0;
             foreach (MongoDbSyncDelete mongoDbSyncDelete in mongoDbSyncDeletes)
             {
                 if (!_records.ContainsKey(mongoDbSyncDelete.Type.GUID))
@@ -103,8 +108,10 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
                     throw new ArgumentException("Type " + mongoDbSyncDelete.Type.Name + " is not registered with mongodb.");
                 }
 
-                Interlocked.Increment(ref _queueLength);
+                count++;
             }
+
+            Interlocked.Add(ref _queueLength, count);
 
             return WriteToQueueAsync(mongoDbSyncDeletes, forceWait, cancellationToken);
         }
@@ -118,6 +125,7 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
         {
             ObjectDisposedException.ThrowIf(_disposedValue, this);
             CheckRun(cancellationToken);
+            long count = 0;
             foreach (IArchiveModel archiveModel in archiveModels)
             {
                 if (!_records.ContainsKey(archiveModel.GetType().GUID))
@@ -125,8 +133,10 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
                     throw new ArgumentException("Type " + archiveModel.GetType().Name + " is not registered with mongodb.");
                 }
 
-                Interlocked.Increment(ref _queueLength);
+                count++;
             }
+
+            Interlocked.Add(ref _queueLength, count);
 
             return WriteToQueueAsync(archiveModels, forceWait, cancellationToken);
         }
@@ -494,7 +504,10 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
                 // The flag is set first so new sync calls throw. Disposal then blocks until the
                 // queue drains before cancelling the runner.
                 this._disposedValue = true;
-                WaitForIdleAsync(default).GetAwaiter().GetResult();
+                if (_runner != null)
+                {
+                    WaitForIdleAsync(default).GetAwaiter().GetResult();
+                }
                 _cancellationTokenSource.Cancel();
                 _cancellationTokenSource.Dispose();
             }
@@ -595,6 +608,14 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
                         _runner = ExecuteAsync(_cancellationTokenSource.Token);
                         while (!_isAlive) 
                         {
+                            // A runner that failed to start (e.g. no connection) is dropped and
+                            // its error thrown, so the next call starts a new one.
+                            if (_runner.IsCompleted)
+                            {
+                                Task failed = _runner;
+                                _runner = null;
+                                failed.GetAwaiter().GetResult();
+                            }
                             Thread.Sleep(10);
                             cancellationToken.ThrowIfCancellationRequested();
                         }

@@ -92,7 +92,20 @@ public class SyncerTests(MongoFixture fixture)
     [InlineData(typeof(MemberCompanyDetail))]
     public async Task UnregisteredOrReadonlyTypesAreRefused(Type type)
     {
-        await Assert.ThrowsAsync<ArgumentException>(() => Syncer.SynchronizeDeleteAsync([new MongoDbSyncDelete(Guid.NewGuid(), type)], false, default).AsTask());
+        await Assert.ThrowsAsync<ArgumentException>(() => Syncer.SynchronizeDeleteAsync([new MongoDbSyncDelete(Guid.NewGuid(), typeof(ApiToken)), new MongoDbSyncDelete(Guid.NewGuid(), type)], false, default).AsTask());
+        // The refused call leaves nothing queued to wait for.
+        await Syncer.WaitForIdleAsync(new CancellationTokenSource(TimeSpan.FromSeconds(5)).Token);
+    }
+
+    [Fact]
+    public async Task AStartWithoutConnectionThrowsAndAnUnusedSyncerDisposesWithoutStarting()
+    {
+        var settings = new MongoDBSettings();
+        var logger = new Serilog.LoggerConfiguration().CreateLogger();
+        new MongoDbSyncer(new Unreachable(), settings, logger).Dispose();
+        var syncer = new MongoDbSyncer(new Unreachable(), settings, logger);
+        await Assert.ThrowsAsync<TimeoutException>(() => syncer.WaitForIdleAsync(default).AsTask());
+        await Assert.ThrowsAsync<TimeoutException>(() => syncer.WaitForIdleAsync(default).AsTask());
     }
 
     /// <summary>
@@ -182,6 +195,13 @@ public class SyncerTests(MongoFixture fixture)
         await Syncer.SynchronizeAllAsync(default);
         Assert.Equal(new[] { 0 }, TokenProvider.Asked);
         Assert.NotNull(await ReadAsync<PurchaseProduct>(product.Id));
+    }
+
+    private sealed class Unreachable : IMongoDBManager
+    {
+        public Task<IMongoDBConnection> OpenConnectionAsync(CancellationToken cancellationToken) => throw new TimeoutException();
+        public IMongoDbModelRegister GetModelRegister() => throw new NotSupportedException();
+        public void Dispose() { }
     }
 
     private sealed class Locks(bool free) : ILockManager, ILock
