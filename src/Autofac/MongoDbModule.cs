@@ -84,9 +84,9 @@ namespace Weltetor.Wildcat.MongoDb.Autofac
 
             builder.RegisterAssemblyTypes(AppDomain.CurrentDomain.GetAssemblies()).AsClosedTypesOf(typeof(IMongoDbAchiveModelProvider<>)).AsImplementedInterfaces().InstancePerLifetimeScope();
 
-            // Pins the IServiceProvider constructor so Autofac does not pick another overload.
             builder.RegisterType<MongoDbChangeWatcher>().As<IHostedService>().SingleInstance();
 
+            // Pins the IServiceProvider constructor so Autofac does not pick another overload.
             builder.RegisterType<MongoDbSyncer>().UsingConstructor(typeof(IServiceProvider)).As<IMongoDbSyncer>().SingleInstance();
 
         }

@@ -16,15 +16,20 @@ public class TestChangeConsumer : IMongoDBChangeConsumerService
 {
     public Channel<IMongoDBChangeObject> Received { get; } = Channel.CreateUnbounded<IMongoDBChangeObject>();
 
+    public TaskCompletionSource? Completed { get; private set; }
+
     public int MaxConsumerTasks => 1;
 
+    /// <summary>Reads until the watcher completes the channel.</summary>
     public void StartConsumer(ChannelReader<IMongoDBChangeObject> channelReader, CancellationToken cancellationToken)
     {
+        var completed = Completed = new TaskCompletionSource();
         _ = Task.Run(async () =>
         {
-            await foreach (var change in channelReader.ReadAllAsync(cancellationToken))
+            await foreach (var change in channelReader.ReadAllAsync())
                 await Handle(change, cancellationToken);
-        }, cancellationToken);
+            completed.SetResult();
+        });
     }
 
     public Task Handle(IMongoDBChangeObject mongoDBChangeObject, CancellationToken cancellationToken) => Received.Writer.WriteAsync(mongoDBChangeObject, cancellationToken).AsTask();
@@ -55,11 +60,20 @@ public class ChangeFeedTests(MongoFixture fixture)
         while (changes.Count < 3)
             changes.Add(await consumer.Received.Reader.ReadAsync(timeout.Token));
         await watcher.StopAsync(default);
+        await consumer.Completed!.Task.WaitAsync(TimeSpan.FromSeconds(5));
 
         Assert.All(changes, i => Assert.Equal(("Tenant", MongoFixture.DatabaseName), (i.CollectionName, i.DatabaseName)));
         Assert.Equal(new[] { ChangeStreamOperationType.Insert, ChangeStreamOperationType.Update, ChangeStreamOperationType.Delete }, changes.Select(i => i.OperationType));
         Assert.Equal("before", changes[0].DataAfter!["Name"]!.GetValue<string>());
         Assert.Null(changes[2].DataAfter);
         Assert.False(consumer.Received.Reader.TryRead(out _));
+    }
+
+    [Fact]
+    public async Task SettingsWithoutWatchCollectionsStartNothing()
+    {
+        var consumer = new TestChangeConsumer();
+        await new MongoDbChangeWatcher(fixture.Container.Resolve<IMongoDBManager>(), new MongoDBSettings(), [consumer], fixture.Container.Resolve<Serilog.ILogger>()).StartAsync(default);
+        Assert.Null(consumer.Completed);
     }
 }
