@@ -14,16 +14,11 @@ namespace Weltetor.Wildcat.MongoDb.Serializers;
 /// </summary>
 public class MongoDbValidationSchemaManager
 {
-    private readonly TypeMapResolver _typeMapResolver;
-    private readonly AbstractionTypeResolver _abstractionTypeResolver;
+    private readonly TypeMapResolver _typeMapResolver = MongoDbTypeSerializationProvider.Default.TryGetTypeMap;
+    private readonly AbstractionTypeResolver _abstractionTypeResolver = MongoDbTypeSerializationProvider.ResolveAbstraction;
 
-    public MongoDbValidationSchemaManager(TypeMapResolver? typeMapResolver = null, AbstractionTypeResolver? abstractionTypeResolver = null)
-    {
-        // The schema follows the registered serializers, so they are registered first.
-        MongoDbTypeSerializationProvider.RegisterDefaults();
-        _typeMapResolver = typeMapResolver ?? MongoDbTypeSerializationProvider.Default.TryGetTypeMap;
-        _abstractionTypeResolver = abstractionTypeResolver ?? MongoDbTypeSerializationProvider.ResolveAbstraction;
-    }
+    // The schema follows the registered serializers, so they are registered first.
+    public MongoDbValidationSchemaManager() => MongoDbTypeSerializationProvider.RegisterDefaults();
 
     public BsonDocument CreateValidationSchemaFromType(Type t) => CreateDocumentSchema(t, new HashSet<Type>());
 

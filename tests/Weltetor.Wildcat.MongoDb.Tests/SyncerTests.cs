@@ -163,6 +163,8 @@ public class SyncerTests(MongoFixture fixture)
         ProductProvider.Set(pages);
         await Syncer.SynchronizeAllAsync<PurchaseProduct>(default);
         Assert.Equal(new[] { MongoDbSyncFlags.None }, ProductProvider.Flags.Distinct());
+        // Synchronize stamps Modified, so the purge keeps what the second run synced again.
+        Assert.All(await Task.WhenAll(pages.SelectMany(i => i).Select(i => ReadAsync<PurchaseProduct>(i.Id))), Assert.NotNull);
     }
 
     [Fact]
