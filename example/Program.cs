@@ -1,5 +1,6 @@
 // The host's part: build the container with the module, hand in what a host hands in, sync a few
 // records through the archive syncer, read them back through the lookup services and check a permission.
+using System.Reflection;
 using System.Text.Json.Serialization;
 using Autofac;
 using Autofac.Extensions.DependencyInjection;
