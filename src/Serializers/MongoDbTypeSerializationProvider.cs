@@ -88,7 +88,8 @@ public class MongoDbTypeSerializationProvider : IBsonSerializationProvider
         (IBsonSerializer)Activator.CreateInstance(genericSerializer.MakeGenericType(typeArguments))!;
 
     /// <summary>
-    /// Registers once per process: this provider, Guids as standard UUIDs, and the conventions
+    /// Registers once per process: this provider, Guids as C# legacy UUIDs (the form that TextJsonSerializer
+    /// and NewtonsoftSerializer read back as Guids), and the conventions
     /// (extra elements ignored; Id stored as the element Id; immutable types bound through their
     /// constructor). Call before the first serializer or class map is looked up.
     /// </summary>
@@ -100,7 +101,7 @@ public class MongoDbTypeSerializationProvider : IBsonSerializationProvider
                 return;
 
             BsonSerializer.RegisterSerializationProvider(Default);
-            BsonSerializer.TryRegisterSerializer(new GuidSerializer(GuidRepresentation.Standard));
+            BsonSerializer.TryRegisterSerializer(new GuidSerializer(GuidRepresentation.CSharpLegacy));
 
             // The driver's defaults without NamedIdMemberConvention, which would store Id as _id.
             ConventionRegistry.Remove("__defaults__");

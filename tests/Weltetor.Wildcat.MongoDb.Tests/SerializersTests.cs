@@ -48,7 +48,7 @@ public class SerializersTests
     public class Amount { public decimal? Value { get; set; } }
 
     internal static Model NewModel() => new(Guid.NewGuid(), 12.30m, new DateOnly(2024, 2, 29), new TimeOnly(14, 30),
-        new JsonObject { ["a"] = "x", ["b"] = new JsonArray(1, true) }, JObject.Parse("{\"q\":[1,\"s\"]}"),
+        new JsonObject { ["a"] = "x", ["b"] = new JsonArray(1, true) }, new JObject { ["q"] = new JArray(1, "s"), ["g"] = Guid.NewGuid() },
         new Dictionary<string, int> { ["k"] = 3 }, [new Line("l", 2), new Line("m", null)])
     {
         ArchiveMetadata = BsonSerializer.Deserialize<IArchiveMetadata>(new BsonDocument
@@ -66,7 +66,7 @@ public class SerializersTests
         var back = BsonSerializer.Deserialize<Model>(document);
 
         Assert.Equal(["ArchiveMetadata", "Counts", "Data", "Day", "Id", "Lines", "Price", "Time", "Token"], document.Names.Order(StringComparer.Ordinal));
-        Assert.Equal(BsonBinarySubType.UuidStandard, document["Id"].AsBsonBinaryData.SubType);
+        Assert.Equal(BsonBinarySubType.UuidLegacy, document["Id"].AsBsonBinaryData.SubType);
         Assert.Equal(BsonType.Decimal128, document["Price"].BsonType);
         Assert.Equal(new DateTime(2024, 2, 29, 0, 0, 0, DateTimeKind.Utc), document["Day"].ToUniversalTime());
         Assert.Equal(new BsonDocument("k", 3), document["Counts"]);
@@ -86,7 +86,7 @@ public class SerializersTests
     public void Model_MissingElementsOfAnOlderDocument_BindAsDefault()
     {
         var id = Guid.NewGuid();
-        var back = BsonSerializer.Deserialize<Model>(new BsonDocument { ["Id"] = new BsonBinaryData(id, GuidRepresentation.Standard), ["_id"] = 1, ["Gone"] = 2 });
+        var back = BsonSerializer.Deserialize<Model>(new BsonDocument { ["Id"] = new BsonBinaryData(id, GuidRepresentation.CSharpLegacy), ["_id"] = 1, ["Gone"] = 2 });
 
         Assert.Equal((id, null, null), (back.Id, back.Price, back.Lines));
     }
@@ -122,10 +122,11 @@ public class SerializersDatabaseTests(MongoFixture fixture)
 
         Assert.Equal((model.Price, model.Day, model.Time), (back.Price, back.Day, back.Time));
         Assert.Equal(model.Lines, back.Lines);
+        Assert.Equal((JTokenType.Guid, model.Token["g"]), (back.Token["g"]!.Type, back.Token["g"]));
         Assert.Equal(model.ArchiveMetadata!.TypeName, back.ArchiveMetadata!.TypeName);
         foreach (var (name, value) in new (string, BsonValue)[] { ("Price", true), ("Day", "2024-01-01"), ("Lines", new BsonArray { 1 }), ("Counts", 1), ("Id", "x") })
         {
-            var wrong = model.ToBsonDocument().Set(name, value).Set("Id", name == "Id" ? value : new BsonBinaryData(Guid.NewGuid(), GuidRepresentation.Standard));
+            var wrong = model.ToBsonDocument().Set(name, value).Set("Id", name == "Id" ? value : new BsonBinaryData(Guid.NewGuid(), GuidRepresentation.CSharpLegacy));
             var error = await Assert.ThrowsAsync<MongoWriteException>(() => database.GetCollection<BsonDocument>("SerializerModels").InsertOneAsync(wrong));
             Assert.Equal(121, error.WriteError.Code);
         }
@@ -143,7 +144,7 @@ public class SerializersDatabaseTests(MongoFixture fixture)
         }
 
         var stored = await new MongoClient(fixture.ConnectionString).GetDatabase(MongoFixture.DatabaseName)
-            .GetCollection<BsonDocument>("ApiToken").Find(new BsonDocument("Id", new BsonBinaryData(token.Id, GuidRepresentation.Standard))).SingleAsync();
+            .GetCollection<BsonDocument>("ApiToken").Find(new BsonDocument("Id", new BsonBinaryData(token.Id, GuidRepresentation.CSharpLegacy))).SingleAsync();
         Assert.Equal("token", stored["Name"]);
         Assert.Equal("ApiToken", stored["ArchiveMetadata"]["TypeName"]);
     }

@@ -65,6 +65,7 @@ public class ChangeFeedTests(MongoFixture fixture)
         Assert.All(changes, i => Assert.Equal(("Tenant", MongoFixture.DatabaseName), (i.CollectionName, i.DatabaseName)));
         Assert.Equal(new[] { ChangeStreamOperationType.Insert, ChangeStreamOperationType.Update, ChangeStreamOperationType.Delete }, changes.Select(i => i.OperationType));
         Assert.Equal("before", changes[0].DataAfter!["Name"]!.GetValue<string>());
+        Assert.Equal(tenantId, changes[0].DataAfter!["Id"]!.GetValue<Guid>());
         Assert.Null(changes[2].DataAfter);
         Assert.False(consumer.Received.Reader.TryRead(out _));
     }

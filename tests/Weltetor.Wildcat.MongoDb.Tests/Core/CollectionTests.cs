@@ -114,9 +114,10 @@ public class CollectionTests(MongoFixture fixture)
     [Fact]
     public async Task JsonAccessFiltersDocumentsAndReturnsJson()
     {
+        var token = Token("json");
         await InScopeAsync(async (collection, _) =>
         {
-            await collection.InsertAsync(new[] { Token("json"), Token("other") }, default);
+            await collection.InsertAsync(new[] { token, Token("other") }, default);
             return 0;
         });
 
@@ -127,6 +128,7 @@ public class CollectionTests(MongoFixture fixture)
         var all = await json.ToListAsync(i => (Guid)i["TenantId"] == tenant, null, null, default);
 
         Assert.Equal("json", found!["Name"]!.GetValue<string>());
+        Assert.Equal(token.Id, found["Id"]!.GetValue<Guid>());
         Assert.Equal("ApiToken", found["ArchiveMetadata"]!["TypeName"]!.GetValue<string>());
         Assert.Equal(2, all.Count);
         Assert.Equal(1, await json.CountAsync(i => (Guid)i["TenantId"] == tenant && (string)i["Name"] == "other", default));
