@@ -6,7 +6,8 @@ using Weltetor.Wildcat.Shared.Extensions;
 namespace Weltetor.Wildcat.MongoDb
 {
     /// <summary>
-    /// One session with an open transaction; SaveChangesAsync commits it and starts the next.
+    /// One session with an open transaction; SaveChangesAsync commits it and starts the next,
+    /// whether or not the commit succeeded.
     /// </summary>
     internal class MongoDbConnection : IMongoDBConnection
     {
@@ -37,8 +38,14 @@ namespace Weltetor.Wildcat.MongoDb
 
         public async Task SaveChangesAsync(CancellationToken cancellationToken)
         {
-            await _session.CommitTransactionAsync(cancellationToken);
-            _session.StartTransaction();
+            try
+            {
+                await _session.CommitTransactionAsync(cancellationToken);
+            }
+            finally
+            {
+                _session.StartTransaction();
+            }
         }
 
         public void Dispose()

@@ -37,7 +37,8 @@ public class MongoDbValidationSchemaManager
         return new BsonDocument
         {
             { "bsonType", "object" },
-            { "required", new BsonArray(properties.Names) },
+            // MongoDB refuses an empty required list.
+            { "required", new BsonArray(properties.Names), properties.ElementCount > 0 },
             { "properties", properties }
         };
     }

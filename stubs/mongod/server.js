@@ -21,7 +21,7 @@ Decimal128.prototype.toString = function () {
 };
 
 class MongoError extends Error { constructor(code, msg) { super(msg); this.code = code; } }
-const CODE_NAMES = { 11000: 'DuplicateKey', 121: 'DocumentValidationFailure', 48: 'NamespaceExists', 26: 'NamespaceNotFound', 59: 'CommandNotFound', 43: 'CursorNotFound', 166: 'CommandNotSupportedOnView', 2: 'BadValue', 251: 'NoSuchTransaction', 85: 'IndexOptionsConflict', 86: 'IndexKeySpecsConflict' };
+const CODE_NAMES = { 11000: 'DuplicateKey', 121: 'DocumentValidationFailure', 48: 'NamespaceExists', 26: 'NamespaceNotFound', 59: 'CommandNotFound', 43: 'CursorNotFound', 166: 'CommandNotSupportedOnView', 2: 'BadValue', 9: 'FailedToParse', 251: 'NoSuchTransaction', 85: 'IndexOptionsConflict', 86: 'IndexKeySpecsConflict' };
 const key = (v) => EJSON.stringify(v === undefined ? null : v, { relaxed: false });
 const clone = (v) => BSON.deserialize(BSON.serialize({ v }, { ignoreUndefined: true })).v;
 
@@ -120,6 +120,12 @@ function readDocs(db, name) {
   if (!c) return [];
   if (!c.options.viewOn) return c.docs;
   return new Aggregator(c.options.pipeline || [], opts(db, 1)).run(readDocs(db, c.options.viewOn));
+}
+// MongoDB refuses a $jsonSchema with an empty 'required' list anywhere in it.
+function checkSchema(s) {
+  if (!s || typeof s !== 'object') return;
+  if (Array.isArray(s.required) && !s.required.length) throw new MongoError(9, "$jsonSchema keyword 'required' cannot be an empty array");
+  Object.values(s).forEach(checkSchema);
 }
 function checkValid(db, c, doc, old, cmd) {
   const o = c.options;
@@ -296,6 +302,7 @@ const commands = {
   create(cmd, db) {
     const d = getDb(db, true);
     if (d.has(cmd.create)) throw new MongoError(48, `Collection ${ns(db, cmd.create)} already exists.`);
+    checkSchema(cmd.validator?.$jsonSchema);
     const o = {};
     for (const k of ['validator', 'validationLevel', 'validationAction', 'viewOn', 'pipeline', 'capped', 'size', 'max', 'collation', 'changeStreamPreAndPostImages']) if (cmd[k] !== undefined) o[k] = cmd[k];
     d.set(cmd.create, newColl(cmd.create, o));
@@ -304,6 +311,7 @@ const commands = {
   collMod(cmd, db) {
     const c = getColl(db, cmd.collMod);
     if (!c) throw new MongoError(26, 'ns does not exist');
+    checkSchema(cmd.validator?.$jsonSchema);
     for (const k of ['validator', 'validationLevel', 'validationAction', 'viewOn', 'pipeline', 'changeStreamPreAndPostImages']) if (cmd[k] !== undefined) c.options[k] = cmd[k];
     return { ok: 1 };
   },

@@ -1,5 +1,6 @@
 using System.Text.Json.Nodes;
 using Autofac;
+using MongoDB.Driver;
 using Weltetor.Wildcat.MongoDb.Abstractions;
 using Weltetor.Wildcat.MongoDb.Models.ApiTokens;
 using Xunit;
@@ -109,6 +110,22 @@ public class CollectionTests(MongoFixture fixture)
         }, save: false);
 
         Assert.Equal(new[] { "saved" }, (await InScopeAsync((collection, _) => collection.ToListAsync(i => i.TenantId == _tenantId, null, null, default))).Select(i => i.Name));
+    }
+
+    [Fact]
+    public async Task AfterAFailedCommitWorkNotSavedIsStillGoneAfterDispose()
+    {
+        var (refused, unsaved) = (Token("refused"), Token("unsaved"));
+        await InScopeAsync(async (collection, connection) =>
+        {
+            await collection.InsertAsync(refused, default);
+            await Assert.ThrowsAnyAsync<MongoException>(() => collection.RemovePropertyAsync(i => i.Id == refused.Id, nameof(ApiToken.Name), default));
+            await Assert.ThrowsAnyAsync<MongoException>(() => connection.SaveChangesAsync(default));
+            await collection.InsertAsync(unsaved, default);
+            return 0;
+        }, save: false);
+
+        Assert.Equal(0, await InScopeAsync((collection, _) => collection.CountAsync(i => i.TenantId == _tenantId, default)));
     }
 
     [Fact]
