@@ -4,6 +4,7 @@ using Weltetor.Wildcat.Shared.Extensions;
 using Weltetor.Wildcat.Shared.Services;
 using MongoDB.Bson;
 using Newtonsoft.Json;
+using System.Collections.Immutable;
 using System.Reflection;
 using System.Text.Json.Serialization;
 using System.Text.RegularExpressions;
@@ -207,7 +208,7 @@ namespace Weltetor.Wildcat.MongoDb.Extensions
             {
                 return ValueClassType.Json;
             }
-            else if (typeof(System.Collections.IEnumerable).IsAssignableFrom(type) && type.IsGenericType)
+            else if (typeof(System.Collections.IEnumerable).IsAssignableFrom(type) && (type.IsGenericType || type.IsArray))
             {
                 return ValueClassType.Array;
             }
@@ -226,11 +227,12 @@ namespace Weltetor.Wildcat.MongoDb.Extensions
         /// <summary>
         /// Flattens a document type into dotted field paths mapped to CLR type names, recursing
         /// into nested documents. Example: property Meta { Author } gives "meta.author" -&gt;
-        /// "String" when lower-cased.
+        /// "String" when lower-cased. A type nested in itself is not entered again.
         /// </summary>
-        public static IReadOnlyDictionary<string, string> GetValidationSchemaPropertiesFromType(this Type roottype, string root = "")
+        public static IReadOnlyDictionary<string, string> GetValidationSchemaPropertiesFromType(this Type roottype, string root = "", ImmutableHashSet<Type>? path = null)
         {
             var result = new Dictionary<string, string>();
+            path = (path ?? ImmutableHashSet<Type>.Empty).Add(roottype);
 
             // Non-document roots yield an empty map rather than an error.
             if(GetPropertyClassType(roottype) != ValueClassType.Document) 
@@ -241,9 +243,9 @@ namespace Weltetor.Wildcat.MongoDb.Extensions
                 if (property.GetIsJsonIgnored())
                     continue;
 
-                if (GetPropertyClassType(property.PropertyType) == ValueClassType.Document)
+                if (GetPropertyClassType(property.PropertyType) == ValueClassType.Document && !path.Contains(property.PropertyType))
                 {
-                    foreach (var kvp in GetValidationSchemaPropertiesFromType(property.PropertyType, root + property.GetJsonPropertyName() + "."))
+                    foreach (var kvp in GetValidationSchemaPropertiesFromType(property.PropertyType, root + property.GetJsonPropertyName() + ".", path))
                         result.Add(kvp.Key, kvp.Value);
 
                 }

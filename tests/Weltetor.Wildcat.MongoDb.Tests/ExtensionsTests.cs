@@ -40,6 +40,8 @@ public class ExtensionsTests
         public List<Inner>? Items { get; set; }
         public Dictionary<string, int>? Counts { get; set; }
         public decimal? Price { get; set; }
+        public string[]? Tags { get; set; }
+        public Outer? Parent { get; set; }
         [Newtonsoft.Json.JsonIgnore] public int Hidden { get; set; }
     }
 
@@ -67,6 +69,7 @@ public class ExtensionsTests
     [InlineData(typeof(Dictionary<string, int>), ValueClassType.Json)]
     [InlineData(typeof(Dictionary<int, string>), ValueClassType.Array)]
     [InlineData(typeof(List<Inner>), ValueClassType.Array)]
+    [InlineData(typeof(string[]), ValueClassType.Array)]
     [InlineData(typeof(IArchiveMetadata), ValueClassType.Document)]
     [InlineData(typeof(Inner), ValueClassType.Document)]
     [InlineData(typeof(IDisposable), ValueClassType.Undefined)]
@@ -84,7 +87,7 @@ public class ExtensionsTests
         Assert.Equal(new Dictionary<string, string>
         {
             ["title"] = "String", ["Meta.Author"] = "String", ["Meta.Pages"] = "Nullable`1", ["Items"] = "List`1",
-            ["Counts"] = "Dictionary`2", ["Price"] = "Nullable`1"
+            ["Counts"] = "Dictionary`2", ["Price"] = "Nullable`1", ["Tags"] = "String[]", ["Parent"] = "Outer"
         }, fromType);
         Assert.Equal(fromType.Keys.Order(), fromSchema.Keys.Order());
         Assert.Equal("String|String|Simple", fromSchema["title"]);
