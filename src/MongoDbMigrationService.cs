@@ -20,6 +20,7 @@ namespace Weltetor.Wildcat.MongoDb
         /// </summary>
         private static long _migrationStatus = (long)MongoDbMigrationStatus.NotFinished;
         private static volatile bool _hasDatabaseCreation = false;
+        private static volatile bool _migrationsStarted = false;
         private static SemaphoreSlim _semaphore = new SemaphoreSlim(1, 1);
 
         public static MongoDbMigrationStatus MigraitonStatus => (MongoDbMigrationStatus)Interlocked.Read(ref _migrationStatus);
@@ -56,21 +57,27 @@ namespace Weltetor.Wildcat.MongoDb
                     return;
                 }
 
-                _logger.Information("Running mongodb migration.");
-                if (!_hasDatabaseCreation)
+                // Migrations that a caller stopped waiting for are still running: later callers
+                // wait for them instead of registering and migrating a second time.
+                if (!_migrationsStarted)
                 {
-                    await CreateDatabaseIfNotExistsAsync(cancellationToken);
-                    _logger.Information("Created mongodb database.");
+                    _logger.Information("Running mongodb migration.");
+                    if (!_hasDatabaseCreation)
+                    {
+                        await CreateDatabaseIfNotExistsAsync(cancellationToken);
+                        _logger.Information("Created mongodb database.");
+                    }
+
+                    await _mongoDbModelRegister.CallModelRegistrarAsync(cancellationToken);
+
+                    // Not awaited; completion is detected by polling the status below.
+                    _migrationsStarted = true;
+                    _ = DoMigrationsAsync();
                 }
-
-                await _mongoDbModelRegister.CallModelRegistrarAsync(cancellationToken);
-
-                // Not awaited; completion is detected by polling the status below.
-                _ = DoMigrationsAsync();
 
                 // DoMigrationsAsync sets CriticalFinished on both its success and failure paths,
                 // so this loop ends either way. Cancellation throws from Task.Delay and the
-                // finally still releases the semaphore.
+                // finally still releases the semaphore; the migrations go on.
                 while (MigraitonStatus == MongoDbMigrationStatus.NotFinished)
                 {
                     await Task.Delay(10, cancellationToken);
