@@ -118,8 +118,9 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
 
         public ValueTask SynchronizeArchiveModelsAsync(IEnumerable<IArchivable> archiveModels, CancellationToken cancellationToken)
         {
-            // Models whose CreateArchiveModel returns null are filtered out.
-            return SynchronizeArchiveModelsAsync(archiveModels.Select(i => i.CreateArchiveModel()).Where(i => i != null), false, cancellationToken);
+            // Models whose CreateArchiveModel returns null are filtered out. ToList creates them
+            // once, now, so the worker saves the models that were counted.
+            return SynchronizeArchiveModelsAsync(archiveModels.Select(i => i.CreateArchiveModel()).Where(i => i != null).ToList(), false, cancellationToken);
         }
         public ValueTask SynchronizeArchiveModelsAsync(IEnumerable<IArchiveModel> archiveModels, bool forceWait, CancellationToken cancellationToken)
         {
@@ -245,14 +246,16 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
                             {
                                 _logger.Error(e, "Error in SynchronizeAllAsync for {DtoName}", typeof(T).Name);
                                 pagecount = 0;
+                                // The pages not fetched must not be purged, so a failed run purges nothing.
+                                totalCount = 0;
                             } finally
                             {
                                 totalCount += pagecount;
                             }
                         } while (pagecount > 0);
 
-                        // The purge only runs if this run synced at least one item, so an empty
-                        // provider never clears the collection.
+                        // The purge only runs if this run synced at least one item and no page
+                        // failed, so an empty provider never clears the collection.
                         if (totalCount > 0)
                         {
                             // shortcut to syncer cannot sync until all other synced data is complete.
@@ -278,7 +281,7 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
             CheckRun(cancellationToken);
             int nth = 0;
             // The delay grows by 1 ms per pass, capped at 100 ms. A batch still in the channel
-            // counts too, since a commit may have reset the count after it was queued.
+            // counts too, since a commit may reset the count between its counting and its write.
             while (!IsIdle || QueueLength > 0 || _channel.Reader.Count > 0)
             {
                 await Task.Delay(Math.Min(++nth, 100), cancellationToken);
@@ -348,6 +351,9 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
                             {
                                 if (i is ILazyLoadedArchivable lazyLoaded)
                                 {
+                                    // The lazy item was counted once; the models it loads are
+                                    // counted as they are queued below.
+                                    Interlocked.Decrement(ref _queueLength);
                                     try
                                     {
                                         // A lazy item whose type is not registered is skipped
@@ -369,6 +375,7 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
                                                     if (item != null)
                                                     {
                                                         record.Data.Enqueue(item);
+                                                        Interlocked.Increment(ref _queueLength);
                                                     }
                                                 }
                                             }
@@ -421,13 +428,20 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
                     // drained. Each pass writes at most GetMaxCommitSize items per type.
                     while (_channel.Reader.Count <= 0 && _records.SelectMany(i => i.Value.Data).Any())
                     {
+                        int queued = _records.Sum(i => i.Value.Data.Count);
                         await Commit(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
                         sinceLastCommit.Restart();
+                        // A commit that took nothing (e.g. no connection) is retried after a pause.
+                        if (_records.Sum(i => i.Value.Data.Count) == queued)
+                        {
+                            await Task.Delay(TimeSpan.FromSeconds(1), cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+                        }
                     }
                     
-                    // When all queues are empty, the counter is reset to 0. This clears counts for
-                    // items that were counted but never dequeued, such as dropped writes.
-                    if (!_records.SelectMany(i => i.Value.Data).Any())
+                    // When all queues and the channel are empty, the counter is reset to 0. This
+                    // clears counts for items that were counted but never dequeued, such as
+                    // dropped writes; a batch still in the channel keeps its count.
+                    if (_channel.Reader.Count <= 0 && !_records.SelectMany(i => i.Value.Data).Any())
                     {
                         _ = Interlocked.Exchange(ref _queueLength, 0);
                         _queueSize?.Set(0);

@@ -6,6 +6,8 @@ using Weltetor.Wildcat.MongoDb.Models.ApiTokens;
 using Weltetor.Wildcat.MongoDb.Models.Companies.MemberCompanyDetails;
 using Weltetor.Wildcat.MongoDb.Models.PurchaseProducts;
 using Weltetor.Wildcat.MongoDb.Models.Taxes;
+using Weltetor.Wildcat.Shared.Events.DatabaseEvents;
+using Weltetor.Wildcat.Shared.Metrics.Gauges;
 using Weltetor.Wildcat.Shared.Services.Locking;
 using Weltetor.Wildcat.Shared.ValueObjects;
 using Xunit;
@@ -41,8 +43,10 @@ public class SyncerTests(MongoFixture fixture)
     /// <summary>
     /// A syncer of its own (disposed with the scope): a queue of one batch, the given policy and lock manager.
     /// </summary>
-    private ILifetimeScope Scope(SyncerFullPolicy policy, bool lockFree) => fixture.Container.BeginLifetimeScope(b =>
+    private ILifetimeScope Scope(SyncerFullPolicy policy, bool lockFree, IGauge? gauge = null) => fixture.Container.BeginLifetimeScope(b =>
     {
+        if (gauge != null)
+            b.RegisterInstance(gauge).As<IGauge>();
         b.RegisterInstance(new MongoDBSettings { ConnectionString = fixture.ConnectionString, SyncerBoundedChannelMaxCapacity = 1, SyncerPolicy = policy }).As<IMongoDBSettings>();
         b.RegisterInstance(new Locks(lockFree)).As<ILockManager>();
         b.Register(c => new Scopes(c.Resolve<ILifetimeScope>())).As<IServiceScopeFactory>().ExternallyOwned();
@@ -79,12 +83,53 @@ public class SyncerTests(MongoFixture fixture)
     [Fact]
     public async Task ArchivableAndLazyLoadedModelsAreSynced()
     {
-        var (product, token) = (Product(), Token());
-        await Syncer.SynchronizeArchiveModelsAsync([product], default);
+        var (product, token, copied) = (Product(), Token(), new Archivable());
+        await Syncer.SynchronizeArchiveModelsAsync([product, copied], default);
         await Syncer.SynchronizeArchiveModelsAsync([new LazyTokens(scope => Task.FromResult<IEnumerable<IArchiveModel>>(scope == null ? [] : [token]))], default);
         await Syncer.WaitForIdleAsync(default);
         Assert.NotNull(await ReadAsync<PurchaseProduct>(product.Id));
         Assert.NotNull(await ReadAsync<ApiToken>(token.Id));
+        // The archive copy is made once, when queued.
+        Assert.Equal("copy 1", (await ReadAsync<ApiToken>(copied.Id))!.Name);
+    }
+
+    /// <summary>
+    /// Lazy items count the models they load, and a batch waiting in the channel keeps its count: the queue count never goes below 0.
+    /// </summary>
+    [Fact]
+    public async Task TheQueueCountFollowsLazyModelsAndWaitingBatches()
+    {
+        var gauge = new Gauge();
+        using var scope = Scope(SyncerFullPolicy.Wait, true, gauge);
+        var syncer = scope.Resolve<MongoDbSyncer>();
+        await syncer.SynchronizeArchiveModelsAsync([new LazyTokens(_ => Task.FromResult<IEnumerable<IArchiveModel>>([Token(), Token()]))], default);
+        await syncer.WaitForIdleAsync(default);
+        Assert.DoesNotContain(gauge.Values, i => i < 0);
+
+        var (started, gate) = (new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously), new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously));
+        await syncer.SynchronizeArchiveModelsAsync([new LazyTokens(async _ => { started.SetResult(); await gate.Task; return []; })], default);
+        await started.Task;
+        await syncer.SynchronizeArchiveModelsAsync([Token()], false, default);
+        gate.SetResult();
+        await syncer.WaitForIdleAsync(default);
+        Assert.DoesNotContain(gauge.Values, i => i < 0);
+        Assert.Equal(0, syncer.QueueLength);
+    }
+
+    [Fact]
+    public async Task ACommitWithoutConnectionIsRetriedAfterAPause()
+    {
+        var manager = new FailingOpens(fixture.Container.Resolve<IMongoDBManager>());
+        var syncer = new MongoDbSyncer(manager, new MongoDBSettings(), new Serilog.LoggerConfiguration().CreateLogger());
+        var token = Token();
+        await syncer.SynchronizeArchiveModelsAsync([token], false, default);
+        await Task.Delay(500);
+        Assert.InRange(manager.Opens, 1, 3);
+
+        manager.Failing = false;
+        await syncer.WaitForIdleAsync(default);
+        Assert.NotNull(await ReadAsync<ApiToken>(token.Id));
+        syncer.Dispose();
     }
 
     [Theory]
@@ -170,11 +215,14 @@ public class SyncerTests(MongoFixture fixture)
     [Fact]
     public async Task FullSyncStopsPagingWhenAPageCannotBeQueued()
     {
-        var later = Product();
-        ProductProvider.Set([new LooseProduct()], [later]);
+        var (stored, later) = (Product(), Product());
+        await SyncAsync(stored);
+        ProductProvider.Set([Product()], [new LooseProduct()], [later]);
         await Syncer.SynchronizeAllAsync<PurchaseProduct>(default);
-        Assert.Equal(new[] { 0 }, ProductProvider.Asked);
+        Assert.Equal(new[] { 0, 1 }, ProductProvider.Asked);
         Assert.Null(await ReadAsync<PurchaseProduct>(later.Id));
+        // A run that failed part-way purges nothing.
+        Assert.NotNull(await ReadAsync<PurchaseProduct>(stored.Id));
     }
 
     [Fact]
@@ -204,6 +252,36 @@ public class SyncerTests(MongoFixture fixture)
         public Task<IMongoDBConnection> OpenConnectionAsync(CancellationToken cancellationToken) => throw new TimeoutException();
         public IMongoDbModelRegister GetModelRegister() => throw new NotSupportedException();
         public void Dispose() { }
+    }
+
+    /// <summary>
+    /// Opens the first connection (the syncer's start), then fails at once until told otherwise.
+    /// </summary>
+    private sealed class FailingOpens(IMongoDBManager manager) : IMongoDBManager
+    {
+        public volatile bool Failing = true;
+        public int Opens;
+        public Task<IMongoDBConnection> OpenConnectionAsync(CancellationToken cancellationToken) =>
+            Interlocked.Increment(ref Opens) > 1 && Failing ? throw new TimeoutException() : manager.OpenConnectionAsync(cancellationToken);
+        public IMongoDbModelRegister GetModelRegister() => manager.GetModelRegister();
+        public void Dispose() { }
+    }
+
+    private sealed class Gauge : IGauge
+    {
+        public System.Collections.Concurrent.ConcurrentQueue<long> Values { get; } = new();
+        public void Set(long value) => Values.Enqueue(value);
+    }
+
+    /// <summary>
+    /// Makes a new archive copy at each call, named by the call's number.
+    /// </summary>
+    private sealed class Archivable : IArchivable
+    {
+        private int _copies;
+        public Guid Id { get; } = Guid.NewGuid();
+        public bool GetShouldBeSynced(ChangeType changeType) => true;
+        public IArchiveModel CreateArchiveModel() => Token(Id, $"copy {++_copies}");
     }
 
     private sealed class Locks(bool free) : ILockManager, ILock
