@@ -111,7 +111,7 @@ namespace Weltetor.Wildcat.MongoDb.Models.PurchaseProducts
 
             var productCounter = 0;
             // The outlet lookup falls back to the outlet-less settings and can return null. The
-            // remove branch reads it without a null check.
+            // remove branch then treats dynamic pricing as off.
             var productSettings = GetSettingsByOutlet(outletId);
 
             foreach (var modification in modifications)
@@ -164,8 +164,8 @@ namespace Weltetor.Wildcat.MongoDb.Models.PurchaseProducts
                         // dynamic pricing is on. With a limit of 2, only the first two removals
                         // that reach this point get a credit; the counter still rises when dynamic
                         // pricing is off, so later removals get zero either way.
-                        var ingredientPrice = productSettings.MaximumIngredientsForDynamicAddons is null or 0
-                            ? productSettings.AllowDynamicPricing
+                        var ingredientPrice = productSettings?.MaximumIngredientsForDynamicAddons is null or 0
+                            ? productSettings?.AllowDynamicPricing == true
                                 ? ingredientToRemove.Price.FlipAmount()
                                 : Money.Zero(ingredientToRemove.Price.CurrencyCode)
                             : ++productCounter <= productSettings.MaximumIngredientsForDynamicAddons && productSettings.AllowDynamicPricing

@@ -112,6 +112,16 @@ public class PurchaseProductTests
     }
 
     [Fact]
+    public void BuildModificationSpecs_Remove_WithoutSettingsForTheOutlet_CreditsNothing()
+    {
+        var purchase = Product(settings: [new(Guid.NewGuid(), false, false, true, null)]);
+
+        var spec = Assert.Single(purchase.BuildModificationSpecs([new Spec("Remove", Ingredient)], Outlet));
+
+        Assert.Equal((ProductModificationTypes.Remove, M(0m)), (spec.Type, spec.Price));
+    }
+
+    [Fact]
     public void BuildModificationSpecs_Replace_UsesTheReplacementsPrice()
     {
         var spec = Assert.Single(Product().BuildModificationSpecs([new Spec("Replace", Replacement, ReplaceIngredientId: Ingredient)], null));
