@@ -123,7 +123,9 @@ internal class NewtonsoftSerializer<T> : SerializerBase<T>, IBsonDocumentSeriali
             case BsonType.Int32:
                 return new JValue(bsonReader.ReadInt32());
             case BsonType.Timestamp:
-                return new JValue(TimeSpan.FromMilliseconds(bsonReader.ReadTimestamp()));
+                // Seconds since the epoch sit in the high 32 bits, an ordinal in the low ones; the
+                // seconds are read as a TimeSpan.
+                return new JValue(TimeSpan.FromSeconds(bsonReader.ReadTimestamp() >> 32));
             case BsonType.Int64:
                 return new JValue(bsonReader.ReadInt64());
             case BsonType.Decimal128:

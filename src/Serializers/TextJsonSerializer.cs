@@ -94,7 +94,9 @@ internal class TextJsonSerializer<T> : SerializerBase<T>, IBsonDocumentSerialize
       BsonType.Symbol => bsonReader.ReadSymbol(),
       BsonType.JavaScriptWithScope => JsonValue.Create(bsonReader.ReadJavaScriptWithScope()),
       BsonType.Int32 => JsonValue.Create(bsonReader.ReadInt32()),
-      BsonType.Timestamp => JsonValue.Create(TimeSpan.FromMilliseconds(bsonReader.ReadTimestamp())),
+      // A timestamp holds seconds since the epoch in its high 32 bits and an ordinal in its low
+      // ones; the seconds are read as a TimeSpan.
+      BsonType.Timestamp => JsonValue.Create(TimeSpan.FromSeconds(bsonReader.ReadTimestamp() >> 32)),
       BsonType.Int64 => JsonValue.Create(bsonReader.ReadInt64()),
       BsonType.Decimal128 => JsonValue.Create((decimal)bsonReader.ReadDecimal128()),
       BsonType.MaxKey => new Func<JsonNode?>(() => { bsonReader.ReadMaxKey(); return JsonValue.Create<object>(null); })(),
@@ -192,6 +194,14 @@ internal class TextJsonSerializer<T> : SerializerBase<T>, IBsonDocumentSerialize
 
             else if (jv.TryGetValue<System.Text.RegularExpressions.Regex>(out var regexValue))
               context.Writer.WriteString(regexValue.ToString());
+
+            // Dates and binary data read from BSON (an ObjectId comes back as bytes) are written back
+            // as a BSON date and binary data.
+            else if (jv.TryGetValue<DateTimeOffset>(out var dtoValue))
+              context.Writer.WriteDateTime(dtoValue.ToUnixTimeMilliseconds());
+
+            else if (jv.TryGetValue<byte[]>(out var bytesValue))
+              context.Writer.WriteBinaryData(new BsonBinaryData(bytesValue));
 
             break;
 

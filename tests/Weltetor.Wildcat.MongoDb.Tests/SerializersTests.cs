@@ -91,6 +91,16 @@ public class SerializersTests
         Assert.Equal((id, null, null), (back.Id, back.Price, back.Lines));
     }
 
+    [Fact]
+    public void JsonNodeAndJToken_ReadEveryStoredValue_AndWriteItBack()
+    {
+        var stored = new BsonDocument { ["d"] = new DateTime(2024, 1, 2, 0, 0, 0, DateTimeKind.Utc), ["b"] = new byte[] { 1, 2 }, ["o"] = ObjectId.GenerateNewId(), ["t"] = new BsonTimestamp(1700000000, 1) };
+        var back = new BsonDocument { ["d"] = stored["d"], ["b"] = stored["b"], ["o"] = stored["o"].AsObjectId.ToByteArray(), ["t"] = TimeSpan.FromSeconds(1700000000).ToString() };
+
+        Assert.Equal(back, BsonSerializer.Deserialize<JsonObject>(stored).ToBsonDocument());
+        Assert.Equal(back, BsonSerializer.Deserialize<JObject>(stored).ToBsonDocument());
+    }
+
     public static TheoryData<BsonValue, decimal?> StoredDecimals => new()
     {
         { new Decimal128(1.25m), 1.25m }, { "2.5", 2.5m }, { "x", null }, { 0.5, 0.5m }, { 3, 3m }, { 4L, 4m }, { BsonNull.Value, null }, { true, null }
