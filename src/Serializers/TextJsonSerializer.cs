@@ -205,21 +205,22 @@ internal class TextJsonSerializer<T> : SerializerBase<T>, IBsonDocumentSerialize
 
             break;
 
-          // Checks run from double first, so any number that converts to double is stored as
-          // Double; the integer and decimal branches are reached only when that conversion fails.
+          // Checks run from int and long first, so a number parsed from JSON text is stored as
+          // Int32 or Int64 when it is an integer that fits, else as Double; the decimal branch is
+          // reached only when the double conversion fails.
           case System.Text.Json.JsonValueKind.Number:
 
-            if (jv.TryGetValue<double>(out var doubleValue))
-              context.Writer.WriteDouble(doubleValue);
-
-            else if (jv.TryGetValue<float>(out var floatValue))
-              context.Writer.WriteDouble(floatValue);
+            if (jv.TryGetValue<int>(out var intValue))
+              context.Writer.WriteInt32(intValue);
 
             else if (jv.TryGetValue<long>(out var longValue))
               context.Writer.WriteInt64(longValue);
 
-            else if (jv.TryGetValue<int>(out var intValue))
-              context.Writer.WriteInt32(intValue);
+            else if (jv.TryGetValue<double>(out var doubleValue))
+              context.Writer.WriteDouble(doubleValue);
+
+            else if (jv.TryGetValue<float>(out var floatValue))
+              context.Writer.WriteDouble(floatValue);
 
             else if (jv.TryGetValue<decimal>(out var decimalValue))
               context.Writer.WriteDecimal128(decimalValue);

@@ -96,9 +96,11 @@ public class SerializersTests
     {
         var stored = new BsonDocument { ["d"] = new DateTime(2024, 1, 2, 0, 0, 0, DateTimeKind.Utc), ["b"] = new byte[] { 1, 2 }, ["o"] = ObjectId.GenerateNewId(), ["t"] = new BsonTimestamp(1700000000, 1) };
         var back = new BsonDocument { ["d"] = stored["d"], ["b"] = stored["b"], ["o"] = stored["o"].AsObjectId.ToByteArray(), ["t"] = TimeSpan.FromSeconds(1700000000).ToString() };
+        var parsed = JsonNode.Parse("{\"id\":9007199254740993,\"n\":5,\"x\":1.5}")!.AsObject().ToBsonDocument();
 
         Assert.Equal(back, BsonSerializer.Deserialize<JsonObject>(stored).ToBsonDocument());
         Assert.Equal(back, BsonSerializer.Deserialize<JObject>(stored).ToBsonDocument());
+        Assert.Equal((9007199254740993L, 5, 1.5), (parsed["id"].AsInt64, parsed["n"].AsInt32, parsed["x"].AsDouble));
     }
 
     public static TheoryData<BsonValue, decimal?> StoredDecimals => new()
