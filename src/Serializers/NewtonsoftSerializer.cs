@@ -221,7 +221,8 @@ internal class NewtonsoftSerializer<T> : SerializerBase<T>, IBsonDocumentSeriali
 
         if (jToken.Type == JTokenType.Date)
         {
-            BsonSerializer.LookupSerializer(typeof(DateTime)).Serialize(context, (DateTime)jToken);
+            // A DateTimeOffset is stored as its UTC instant; the DateTime cast would drop its offset.
+            BsonSerializer.LookupSerializer(typeof(DateTime)).Serialize(context, ((JValue)jToken).Value is DateTimeOffset offset ? offset.UtcDateTime : (DateTime)jToken);
             return;
         }
 

@@ -100,6 +100,7 @@ public class SerializersTests
 
         Assert.Equal(back, BsonSerializer.Deserialize<JsonObject>(stored).ToBsonDocument());
         Assert.Equal(back, BsonSerializer.Deserialize<JObject>(stored).ToBsonDocument());
+        Assert.Equal(stored["d"], new JObject { ["d"] = new DateTimeOffset(2024, 1, 2, 1, 0, 0, TimeSpan.FromHours(1)) }.ToBsonDocument()["d"]);
         Assert.Equal((9007199254740993L, 5, 1.5), (parsed["id"].AsInt64, parsed["n"].AsInt32, parsed["x"].AsDouble));
     }
 
