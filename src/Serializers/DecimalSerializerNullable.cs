@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Weltetor.Wildcat.MongoDb.Extensions;
 using Weltetor.Wildcat.Shared.Extensions;
@@ -23,8 +24,9 @@ internal class DecimalSerializerNullable : SerializerBase<decimal?>, IMongoDbTyp
             context.Reader.ReadNull();
             return null;
         }
-        // A string that does not parse as a decimal is still consumed and yields null.
-        if (bsonType == BsonType.String && decimal.TryParse(context.Reader.ReadString(), out var strValue))
+        // A string that does not parse as a decimal is still consumed and yields null. It is read
+        // with a dot as decimal separator whatever the current culture.
+        if (bsonType == BsonType.String && decimal.TryParse(context.Reader.ReadString(), NumberStyles.Number, CultureInfo.InvariantCulture, out var strValue))
             return strValue;
         if (bsonType == BsonType.Decimal128)
             return Decimal128.ToDecimal(context.Reader.ReadDecimal128());

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 using MongoDB.Bson;
@@ -113,7 +114,17 @@ public class SerializersTests
     [MemberData(nameof(StoredDecimals))]
     public void NullableDecimal_ReadsTheStoredForms(BsonValue stored, decimal? expected)
     {
-        Assert.Equal(expected, BsonSerializer.Deserialize<Amount>(new BsonDocument("Value", stored)).Value);
+        // Read where the culture's decimal separator is a comma.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal(expected, BsonSerializer.Deserialize<Amount>(new BsonDocument("Value", stored)).Value);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }
 
