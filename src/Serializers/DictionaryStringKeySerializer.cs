@@ -48,7 +48,7 @@ public class DictionaryStringKeySerializer<T, TValue> : SerializerBase<T>, IMong
             // of keeping the last value.
             dictionary
                 .Add(context.Reader.ReadName(),
-                    (TValue)serializer.Deserialize(context, args));
+                    (TValue)serializer.Deserialize(context, new BsonDeserializationArgs { NominalType = DictionaryValueType }));
         }
 
         context.Reader.ReadEndDocument();
@@ -93,8 +93,9 @@ public class DictionaryStringKeySerializer<T, TValue> : SerializerBase<T>, IMong
         foreach (var item in value)
         {
             context.Writer.WriteName(item.Key);
-            // The same args used for the outer value are passed on to each element.
-            serializer.Serialize(context, args, item.Value!);
+            // Each element is written with its value type as nominal type, as a class map needs to
+            // tell whether to write a discriminator.
+            serializer.Serialize(context, new BsonSerializationArgs { NominalType = DictionaryValueType }, item.Value!);
         }
 
         context.Writer.WriteEndDocument();

@@ -48,6 +48,8 @@ public class SerializersTests
 
     public class Amount { public decimal? Value { get; set; } }
 
+    public class Named { public Dictionary<string, Line> ByName { get; set; } = new(); }
+
     internal static Model NewModel() => new(Guid.NewGuid(), 12.30m, new DateOnly(2024, 2, 29), new TimeOnly(14, 30),
         new JsonObject { ["a"] = "x", ["b"] = new JsonArray(1, true) }, new JObject { ["q"] = new JArray(1, "s"), ["g"] = Guid.NewGuid() },
         new Dictionary<string, int> { ["k"] = 3 }, [new Line("l", 2), new Line("m", null)])
@@ -103,6 +105,15 @@ public class SerializersTests
         Assert.Equal(back, BsonSerializer.Deserialize<JObject>(stored).ToBsonDocument());
         Assert.Equal(stored["d"], new JObject { ["d"] = new DateTimeOffset(2024, 1, 2, 1, 0, 0, TimeSpan.FromHours(1)) }.ToBsonDocument()["d"]);
         Assert.Equal((9007199254740993L, 5, 1.5), (parsed["id"].AsInt64, parsed["n"].AsInt32, parsed["x"].AsDouble));
+    }
+
+    [Fact]
+    public void StringKeyedDictionary_OfClassValues_RoundTrips()
+    {
+        var document = new BsonDocument("ByName", new BsonDocument("a", new BsonDocument { ["Name"] = "l", ["Count"] = 2 }));
+
+        Assert.Equal(document, new Named { ByName = { ["a"] = new Line("l", 2) } }.ToBsonDocument());
+        Assert.Equal(new Line("l", 2), BsonSerializer.Deserialize<Named>(document).ByName["a"]);
     }
 
     public static TheoryData<BsonValue, decimal?> StoredDecimals => new()
