@@ -71,7 +71,9 @@ public class MongoDbTypeSerializationProvider : IBsonSerializationProvider
             return Create(typeof(TextJsonSerializer<>), type);
         if (typeof(JToken).IsAssignableFrom(type))
             return Create(typeof(NewtonsoftSerializer<>), type);
-        if (type.IsTypeADictionary())
+        // ExpandoObject, which the driver reads the documents in object values into, keeps the
+        // driver's serializer: DictionaryStringKeySerializer builds only a Dictionary.
+        if (type.IsTypeADictionary() && type != typeof(System.Dynamic.ExpandoObject))
             return Create(typeof(DictionaryStringKeySerializer<,>), type, type.GetInterfaces()
                 .First(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>) && i.GenericTypeArguments[0].IsGenericType
                     && i.GenericTypeArguments[0].GetGenericTypeDefinition() == typeof(KeyValuePair<,>) && i.GenericTypeArguments[0].GenericTypeArguments[0] == typeof(string))

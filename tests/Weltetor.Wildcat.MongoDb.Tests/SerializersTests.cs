@@ -108,12 +108,13 @@ public class SerializersTests
     }
 
     [Fact]
-    public void StringKeyedDictionary_OfClassValues_RoundTrips()
+    public void StringKeyedDictionary_OfDocumentValues_RoundTrips()
     {
         var document = new BsonDocument("ByName", new BsonDocument("a", new BsonDocument { ["Name"] = "l", ["Count"] = 2 }));
 
         Assert.Equal(document, new Named { ByName = { ["a"] = new Line("l", 2) } }.ToBsonDocument());
         Assert.Equal(new Line("l", 2), BsonSerializer.Deserialize<Named>(document).ByName["a"]);
+        Assert.Equal(document, BsonSerializer.Deserialize<Dictionary<string, object>>(document).ToBsonDocument());
     }
 
     public static TheoryData<BsonValue, decimal?> StoredDecimals => new()
