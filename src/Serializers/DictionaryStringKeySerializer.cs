@@ -33,9 +33,12 @@ public class DictionaryStringKeySerializer<T, TValue> : SerializerBase<T>, IMong
             return default!;
         }
 
-        // Any other BSON type yields default without consuming the value, leaving the reader
-        // positioned on it.
-        if (context.Reader.GetCurrentBsonType() != BsonType.Document) return default!;
+        // Any other BSON type is skipped and yields default.
+        if (context.Reader.GetCurrentBsonType() != BsonType.Document)
+        {
+            context.Reader.SkipValue();
+            return default!;
+        }
 
         var serializer = BsonSerializer.LookupSerializer(DictionaryValueType);
         IDictionary<string, TValue> dictionary = new Dictionary<string, TValue>();

@@ -119,7 +119,8 @@ internal class NewtonsoftSerializer<T> : SerializerBase<T>, IBsonDocumentSeriali
             case BsonType.Symbol:
                 return new JValue(bsonReader.ReadSymbol());
             case BsonType.JavaScriptWithScope:
-                return new JValue(bsonReader.ReadJavaScriptWithScope());
+                // Only the code is kept; its scope document is read past.
+                return new JValue(BsonJavaScriptWithScopeSerializer.Instance.Deserialize(BsonDeserializationContext.CreateRoot(bsonReader)).Code);
             case BsonType.Int32:
                 return new JValue(bsonReader.ReadInt32());
             case BsonType.Timestamp:

@@ -92,7 +92,8 @@ internal class TextJsonSerializer<T> : SerializerBase<T>, IBsonDocumentSerialize
       BsonType.RegularExpression => bsonReader.ReadRegularExpression().ToString(),
       BsonType.JavaScript => JsonValue.Create(bsonReader.ReadJavaScript()),
       BsonType.Symbol => bsonReader.ReadSymbol(),
-      BsonType.JavaScriptWithScope => JsonValue.Create(bsonReader.ReadJavaScriptWithScope()),
+      // Only the code is kept; its scope document is read past.
+      BsonType.JavaScriptWithScope => JsonValue.Create(BsonJavaScriptWithScopeSerializer.Instance.Deserialize(context).Code),
       BsonType.Int32 => JsonValue.Create(bsonReader.ReadInt32()),
       // A timestamp holds seconds since the epoch in its high 32 bits and an ordinal in its low
       // ones; the seconds are read as a TimeSpan.
