@@ -98,6 +98,7 @@ internal class NewtonsoftSerializer<T> : SerializerBase<T>, IBsonDocumentSeriali
                     return new JValue(new Guid(data.AsByteArray));
                 return new JValue(data.AsByteArray);
             case BsonType.Undefined:
+                bsonReader.ReadUndefined();
                 return JValue.CreateUndefined();
             case BsonType.ObjectId:
                 // An ObjectId is read as its 12 raw bytes. Writing the token back stores binary

@@ -67,7 +67,7 @@ internal class TextJsonSerializer<T> : SerializerBase<T>, IBsonDocumentSerialize
   }
 
   /// <summary>
-  /// Every branch except EndOfDocument, Undefined and the default consumes exactly one value from
+  /// Every branch except EndOfDocument and the default consumes exactly one value from
   /// the reader, keeping it positioned for the next element.
   /// </summary>
   protected JsonNode ReadJsonNode(BsonDeserializationContext context)
@@ -84,7 +84,7 @@ internal class TextJsonSerializer<T> : SerializerBase<T>, IBsonDocumentSerialize
       BsonType.Document => ReadJsonObject(context),
       BsonType.Array => ReadJsonArray(context),
       BsonType.Binary => new Func<JsonNode?>(() => { var binaryData = bsonReader.ReadBinaryData(); return binaryData.SubType != BsonBinarySubType.UuidLegacy ? JsonValue.Create(binaryData.AsByteArray) : JsonValue.Create(new Guid(binaryData.AsByteArray)); })(),
-      BsonType.Undefined => JsonValue.Create<object>(null),
+      BsonType.Undefined => new Func<JsonNode?>(() => { bsonReader.ReadUndefined(); return JsonValue.Create<object>(null); })(),
       BsonType.ObjectId => JsonValue.Create(bsonReader.ReadObjectId().ToByteArray()),
       BsonType.Boolean => JsonValue.Create(bsonReader.ReadBoolean()),
       BsonType.DateTime => JsonValue.Create(DateTimeOffset.FromUnixTimeMilliseconds(bsonReader.ReadDateTime())),

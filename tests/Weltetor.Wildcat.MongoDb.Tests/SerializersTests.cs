@@ -97,8 +97,8 @@ public class SerializersTests
     [Fact]
     public void JsonNodeAndJToken_ReadEveryStoredValue_AndWriteItBack()
     {
-        var stored = new BsonDocument { ["d"] = new DateTime(2024, 1, 2, 0, 0, 0, DateTimeKind.Utc), ["b"] = new byte[] { 1, 2 }, ["o"] = ObjectId.GenerateNewId(), ["t"] = new BsonTimestamp(1700000000, 1) };
-        var back = new BsonDocument { ["d"] = stored["d"], ["b"] = stored["b"], ["o"] = stored["o"].AsObjectId.ToByteArray(), ["t"] = TimeSpan.FromSeconds(1700000000).ToString() };
+        var stored = new BsonDocument { ["d"] = new DateTime(2024, 1, 2, 0, 0, 0, DateTimeKind.Utc), ["b"] = new byte[] { 1, 2 }, ["o"] = ObjectId.GenerateNewId(), ["t"] = new BsonTimestamp(1700000000, 1), ["u"] = BsonUndefined.Value };
+        var back = new BsonDocument { ["d"] = stored["d"], ["b"] = stored["b"], ["o"] = stored["o"].AsObjectId.ToByteArray(), ["t"] = TimeSpan.FromSeconds(1700000000).ToString(), ["u"] = BsonNull.Value };
         var parsed = JsonNode.Parse("{\"id\":9007199254740993,\"n\":5,\"x\":1.5}")!.AsObject().ToBsonDocument();
 
         Assert.Equal(back, BsonSerializer.Deserialize<JsonObject>(stored).ToBsonDocument());
