@@ -98,6 +98,7 @@ internal class NewtonsoftSerializer<T> : SerializerBase<T>, IBsonDocumentSeriali
                     return new JValue(new Guid(data.AsByteArray));
                 return new JValue(data.AsByteArray);
             case BsonType.Undefined:
+                bsonReader.ReadUndefined();
                 return JValue.CreateUndefined();
             case BsonType.ObjectId:
                 // An ObjectId is read as its 12 raw bytes. Writing the token back stores binary
@@ -119,11 +120,14 @@ internal class NewtonsoftSerializer<T> : SerializerBase<T>, IBsonDocumentSeriali
             case BsonType.Symbol:
                 return new JValue(bsonReader.ReadSymbol());
             case BsonType.JavaScriptWithScope:
-                return new JValue(bsonReader.ReadJavaScriptWithScope());
+                // Only the code is kept; its scope document is read past.
+                return new JValue(BsonJavaScriptWithScopeSerializer.Instance.Deserialize(BsonDeserializationContext.CreateRoot(bsonReader)).Code);
             case BsonType.Int32:
                 return new JValue(bsonReader.ReadInt32());
             case BsonType.Timestamp:
-                return new JValue(TimeSpan.FromMilliseconds(bsonReader.ReadTimestamp()));
+                // Seconds since the epoch sit in the high 32 bits, an ordinal in the low ones; the
+                // seconds are read as a TimeSpan.
+                return new JValue(TimeSpan.FromSeconds(bsonReader.ReadTimestamp() >> 32));
             case BsonType.Int64:
                 return new JValue(bsonReader.ReadInt64());
             case BsonType.Decimal128:
@@ -219,7 +223,8 @@ internal class NewtonsoftSerializer<T> : SerializerBase<T>, IBsonDocumentSeriali
 
         if (jToken.Type == JTokenType.Date)
         {
-            BsonSerializer.LookupSerializer(typeof(DateTime)).Serialize(context, (DateTime)jToken);
+            // A DateTimeOffset is stored as its UTC instant; the DateTime cast would drop its offset.
+            BsonSerializer.LookupSerializer(typeof(DateTime)).Serialize(context, ((JValue)jToken).Value is DateTimeOffset offset ? offset.UtcDateTime : (DateTime)jToken);
             return;
         }
 

@@ -67,7 +67,7 @@ internal class TextJsonSerializer<T> : SerializerBase<T>, IBsonDocumentSerialize
   }
 
   /// <summary>
-  /// Every branch except EndOfDocument, Undefined and the default consumes exactly one value from
+  /// Every branch except EndOfDocument and the default consumes exactly one value from
   /// the reader, keeping it positioned for the next element.
   /// </summary>
   protected JsonNode ReadJsonNode(BsonDeserializationContext context)
@@ -84,7 +84,7 @@ internal class TextJsonSerializer<T> : SerializerBase<T>, IBsonDocumentSerialize
       BsonType.Document => ReadJsonObject(context),
       BsonType.Array => ReadJsonArray(context),
       BsonType.Binary => new Func<JsonNode?>(() => { var binaryData = bsonReader.ReadBinaryData(); return binaryData.SubType != BsonBinarySubType.UuidLegacy ? JsonValue.Create(binaryData.AsByteArray) : JsonValue.Create(new Guid(binaryData.AsByteArray)); })(),
-      BsonType.Undefined => JsonValue.Create<object>(null),
+      BsonType.Undefined => new Func<JsonNode?>(() => { bsonReader.ReadUndefined(); return JsonValue.Create<object>(null); })(),
       BsonType.ObjectId => JsonValue.Create(bsonReader.ReadObjectId().ToByteArray()),
       BsonType.Boolean => JsonValue.Create(bsonReader.ReadBoolean()),
       BsonType.DateTime => JsonValue.Create(DateTimeOffset.FromUnixTimeMilliseconds(bsonReader.ReadDateTime())),
@@ -92,9 +92,12 @@ internal class TextJsonSerializer<T> : SerializerBase<T>, IBsonDocumentSerialize
       BsonType.RegularExpression => bsonReader.ReadRegularExpression().ToString(),
       BsonType.JavaScript => JsonValue.Create(bsonReader.ReadJavaScript()),
       BsonType.Symbol => bsonReader.ReadSymbol(),
-      BsonType.JavaScriptWithScope => JsonValue.Create(bsonReader.ReadJavaScriptWithScope()),
+      // Only the code is kept; its scope document is read past.
+      BsonType.JavaScriptWithScope => JsonValue.Create(BsonJavaScriptWithScopeSerializer.Instance.Deserialize(context).Code),
       BsonType.Int32 => JsonValue.Create(bsonReader.ReadInt32()),
-      BsonType.Timestamp => JsonValue.Create(TimeSpan.FromMilliseconds(bsonReader.ReadTimestamp())),
+      // A timestamp holds seconds since the epoch in its high 32 bits and an ordinal in its low
+      // ones; the seconds are read as a TimeSpan.
+      BsonType.Timestamp => JsonValue.Create(TimeSpan.FromSeconds(bsonReader.ReadTimestamp() >> 32)),
       BsonType.Int64 => JsonValue.Create(bsonReader.ReadInt64()),
       BsonType.Decimal128 => JsonValue.Create((decimal)bsonReader.ReadDecimal128()),
       BsonType.MaxKey => new Func<JsonNode?>(() => { bsonReader.ReadMaxKey(); return JsonValue.Create<object>(null); })(),
@@ -193,23 +196,32 @@ internal class TextJsonSerializer<T> : SerializerBase<T>, IBsonDocumentSerialize
             else if (jv.TryGetValue<System.Text.RegularExpressions.Regex>(out var regexValue))
               context.Writer.WriteString(regexValue.ToString());
 
+            // Dates and binary data read from BSON (an ObjectId comes back as bytes) are written back
+            // as a BSON date and binary data.
+            else if (jv.TryGetValue<DateTimeOffset>(out var dtoValue))
+              context.Writer.WriteDateTime(dtoValue.ToUnixTimeMilliseconds());
+
+            else if (jv.TryGetValue<byte[]>(out var bytesValue))
+              context.Writer.WriteBinaryData(new BsonBinaryData(bytesValue));
+
             break;
 
-          // Checks run from double first, so any number that converts to double is stored as
-          // Double; the integer and decimal branches are reached only when that conversion fails.
+          // Checks run from int and long first, so a number parsed from JSON text is stored as
+          // Int32 or Int64 when it is an integer that fits, else as Double; the decimal branch is
+          // reached only when the double conversion fails.
           case System.Text.Json.JsonValueKind.Number:
 
-            if (jv.TryGetValue<double>(out var doubleValue))
-              context.Writer.WriteDouble(doubleValue);
-
-            else if (jv.TryGetValue<float>(out var floatValue))
-              context.Writer.WriteDouble(floatValue);
+            if (jv.TryGetValue<int>(out var intValue))
+              context.Writer.WriteInt32(intValue);
 
             else if (jv.TryGetValue<long>(out var longValue))
               context.Writer.WriteInt64(longValue);
 
-            else if (jv.TryGetValue<int>(out var intValue))
-              context.Writer.WriteInt32(intValue);
+            else if (jv.TryGetValue<double>(out var doubleValue))
+              context.Writer.WriteDouble(doubleValue);
+
+            else if (jv.TryGetValue<float>(out var floatValue))
+              context.Writer.WriteDouble(floatValue);
 
             else if (jv.TryGetValue<decimal>(out var decimalValue))
               context.Writer.WriteDecimal128(decimalValue);

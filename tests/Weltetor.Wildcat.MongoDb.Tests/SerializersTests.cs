@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 using MongoDB.Bson;
@@ -47,6 +48,8 @@ public class SerializersTests
 
     public class Amount { public decimal? Value { get; set; } }
 
+    public class Named { public Dictionary<string, Line> ByName { get; set; } = new(); }
+
     internal static Model NewModel() => new(Guid.NewGuid(), 12.30m, new DateOnly(2024, 2, 29), new TimeOnly(14, 30),
         new JsonObject { ["a"] = "x", ["b"] = new JsonArray(1, true) }, new JObject { ["q"] = new JArray(1, "s"), ["g"] = Guid.NewGuid() },
         new Dictionary<string, int> { ["k"] = 3 }, [new Line("l", 2), new Line("m", null)])
@@ -91,6 +94,29 @@ public class SerializersTests
         Assert.Equal((id, null, null), (back.Id, back.Price, back.Lines));
     }
 
+    [Fact]
+    public void JsonNodeAndJToken_ReadEveryStoredValue_AndWriteItBack()
+    {
+        var stored = new BsonDocument { ["d"] = new DateTime(2024, 1, 2, 0, 0, 0, DateTimeKind.Utc), ["b"] = new byte[] { 1, 2 }, ["o"] = ObjectId.GenerateNewId(), ["t"] = new BsonTimestamp(1700000000, 1), ["u"] = BsonUndefined.Value };
+        var back = new BsonDocument { ["d"] = stored["d"], ["b"] = stored["b"], ["o"] = stored["o"].AsObjectId.ToByteArray(), ["t"] = TimeSpan.FromSeconds(1700000000).ToString(), ["u"] = BsonNull.Value };
+        var parsed = JsonNode.Parse("{\"id\":9007199254740993,\"n\":5,\"x\":1.5}")!.AsObject().ToBsonDocument();
+
+        Assert.Equal(back, BsonSerializer.Deserialize<JsonObject>(stored).ToBsonDocument());
+        Assert.Equal(back, BsonSerializer.Deserialize<JObject>(stored).ToBsonDocument());
+        Assert.Equal(stored["d"], new JObject { ["d"] = new DateTimeOffset(2024, 1, 2, 1, 0, 0, TimeSpan.FromHours(1)) }.ToBsonDocument()["d"]);
+        Assert.Equal((9007199254740993L, 5, 1.5), (parsed["id"].AsInt64, parsed["n"].AsInt32, parsed["x"].AsDouble));
+    }
+
+    [Fact]
+    public void StringKeyedDictionary_OfDocumentValues_RoundTrips()
+    {
+        var document = new BsonDocument("ByName", new BsonDocument("a", new BsonDocument { ["Name"] = "l", ["Count"] = 2 }));
+
+        Assert.Equal(document, new Named { ByName = { ["a"] = new Line("l", 2) } }.ToBsonDocument());
+        Assert.Equal(new Line("l", 2), BsonSerializer.Deserialize<Named>(document).ByName["a"]);
+        Assert.Equal(document, BsonSerializer.Deserialize<Dictionary<string, object>>(document).ToBsonDocument());
+    }
+
     public static TheoryData<BsonValue, decimal?> StoredDecimals => new()
     {
         { new Decimal128(1.25m), 1.25m }, { "2.5", 2.5m }, { "x", null }, { 0.5, 0.5m }, { 3, 3m }, { 4L, 4m }, { BsonNull.Value, null }, { true, null }
@@ -100,7 +126,17 @@ public class SerializersTests
     [MemberData(nameof(StoredDecimals))]
     public void NullableDecimal_ReadsTheStoredForms(BsonValue stored, decimal? expected)
     {
-        Assert.Equal(expected, BsonSerializer.Deserialize<Amount>(new BsonDocument("Value", stored)).Value);
+        // Read where the culture's decimal separator is a comma.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal(expected, BsonSerializer.Deserialize<Amount>(new BsonDocument("Value", stored)).Value);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }
 
