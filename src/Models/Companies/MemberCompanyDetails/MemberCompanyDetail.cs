@@ -76,11 +76,11 @@ public class MemberCompanyDetail : IDto
         var databaseCollectionName = typeof(MemberCompanyDetail).GetDatabaseCollectionName(DatabaseType.MongoDB);
         var newVersion = typeof(MemberCompanyDetail).GetDatabaseVersion(DatabaseType.MongoDB);
 
-        var ffb = new FilterDefinitionBuilder<BsonDocument>();
+        var filterBuilder = new FilterDefinitionBuilder<BsonDocument>();
         var cursor = await database.ListCollectionsAsync(
             new ListCollectionsOptions
             {
-                Filter = ffb.Eq(field: "name", databaseCollectionName)
+                Filter = filterBuilder.Eq(field: "name", databaseCollectionName)
             },
             cancellationToken);
 
