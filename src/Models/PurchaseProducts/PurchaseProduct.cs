@@ -264,11 +264,11 @@ namespace Weltetor.Wildcat.MongoDb.Models.PurchaseProducts
 
             if (upsellGroupId.HasValue)
             {
-                var upsellIngredient = UpsellGroups.FirstOrDefault(i => i.Id == upsellGroupId.Value);
+                var upsellGroup = UpsellGroups.FirstOrDefault(i => i.Id == upsellGroupId.Value);
 
-                if (upsellIngredient is not null && upsellIngredient.HasOwnPrice)
+                if (upsellGroup is not null && upsellGroup.HasOwnPrice)
                 {
-                    return (upsellIngredient.Price, MaterialCost, true);
+                    return (upsellGroup.Price, MaterialCost, true);
                 }
             }
 
