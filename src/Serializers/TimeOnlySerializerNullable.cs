@@ -74,13 +74,13 @@ internal class TimeOnlySerializerNullable : SerializerBase<TimeOnly?>, IMongoDbT
             return;
         }
 
-        var dateTimeSerializer2 = BsonSerializer.LookupSerializer<DateTime>();
+        var dateTimeSerializer = BsonSerializer.LookupSerializer<DateTime>();
 
         // Pins the time to the first day of year 1 in UTC. For example, 14:30 is stored as
         // 0001-01-01T14:30:00Z.
         var dt = new DateTime(DateOnly.MinValue, value.Value, DateTimeKind.Utc);
 
-        dateTimeSerializer2.Serialize(context, dt);
+        dateTimeSerializer.Serialize(context, dt);
     }
 
     public void UpdateValidationSchema(BsonDocument validationSchema, Type? propertyType)
