@@ -69,12 +69,12 @@ public class DictionaryStringKeySerializer<T, TValue> : SerializerBase<T>, IMong
         {
             // Allows null so that documents where the field is stored as BSON null still validate.
             var typesArray = new BsonArray() { "object", "null" };
-            var propertyClassName = propertyType.GetPropertyClassType();
+            var propertyClassType = propertyType.GetPropertyClassType();
 
             _validationSchema = new BsonDocument
             {
                 { "additionalProperties", true },
-                { "description", $"IDictionary<string,{DictionaryValueType.Name}>|{BsonType.Document}|{propertyClassName}" },
+                { "description", $"IDictionary<string,{DictionaryValueType.Name}>|{BsonType.Document}|{propertyClassType}" },
                 { "bsonType", typesArray }
             };
         }
