@@ -129,16 +129,16 @@ internal class TextJsonSerializer<T> : SerializerBase<T>, IBsonDocumentSerialize
   {
     IBsonReader bsonReader = context.Reader;
     bsonReader.ReadStartArray();
-    JsonArray jsonObject = new();
+    JsonArray jsonArray = new();
 
     while (bsonReader.ReadBsonType() != BsonType.EndOfDocument)
     {
-      jsonObject.Add(ReadJsonNode(context));
+      jsonArray.Add(ReadJsonNode(context));
     }
 
     bsonReader.ReadEndArray();
 
-    return jsonObject;
+    return jsonArray;
   }
 
   /// <summary>
@@ -282,11 +282,11 @@ internal class TextJsonSerializer<T> : SerializerBase<T>, IBsonDocumentSerialize
     context.Writer.WriteEndDocument();
   }
 
-  protected void WriteJsonArray(BsonSerializationContext context, JsonArray jsonObject)
+  protected void WriteJsonArray(BsonSerializationContext context, JsonArray jsonArray)
   {
     context.Writer.WriteStartArray();
 
-    foreach (var node in jsonObject)
+    foreach (var node in jsonArray)
     {
       WriteJsonNode(context, node);
     }
