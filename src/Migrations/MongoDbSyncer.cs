@@ -165,9 +165,9 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
         public async ValueTask SynchronizeAllAsync<T>(CancellationToken tokens) where T : IArchiveModel
         {
             // Linking to the internal token makes Dispose cancel a running full sync as well.
-            CancellationTokenSource linkedToken = CancellationTokenSource.CreateLinkedTokenSource(_cancellationTokenSource.Token, tokens);
+            CancellationTokenSource linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(_cancellationTokenSource.Token, tokens);
             try {
-                CancellationToken cancellationToken = linkedToken.Token;
+                CancellationToken cancellationToken = linkedTokenSource.Token;
                 if (_serviceProvider == null) {
                     throw new ApplicationException("MongoDbSyncer is not dependency injected with IServiceProvider");
                 }
@@ -272,7 +272,7 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
                     }
                 }
             } finally {
-                linkedToken.Dispose();
+                linkedTokenSource.Dispose();
             }
         }
 
