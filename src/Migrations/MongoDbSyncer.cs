@@ -176,9 +176,7 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
                 // The sync time is captured once, before paging. Every document written in this
                 // run is stamped with it, and the purge below deletes what was not modified since
                 // then.
-                var statics = new {
-                    syncTime = DateTime.UtcNow
-                };
+                var syncTime = DateTime.UtcNow;
                 using (var scope = _serviceProvider.CreateScope())
                 {
                     IMongoDbAchiveModelProvider<T>? mongoDbAchiveModelProvider = scope.ServiceProvider.GetService<IMongoDbAchiveModelProvider<T>>();
@@ -230,9 +228,9 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
                                 await SynchronizeArchiveModelsAsync(results.Select(i =>
                                 {
                                     IArchiveMetadata metadata = mongoDBCollection.GetArchiveMetadata(i);
-                                    if (!metadata.Data.TryAdd("SyncTime", statics.syncTime))
+                                    if (!metadata.Data.TryAdd("SyncTime", syncTime))
                                     {
-                                        metadata.Data["SyncTime"] = statics.syncTime;
+                                        metadata.Data["SyncTime"] = syncTime;
                                     }
 
                                     pagecount++;
@@ -264,7 +262,7 @@ namespace Weltetor.Wildcat.MongoDb.Migrations
                             // Purge records that havent been updated.
                             // Cannot just delete records that havent been synced because they may have been deleted by other mechanisms.
                             // Therefore we must check if they have been updated.  If they havent then we delete them.
-                            long count = await mongoDBCollection.DeleteAsync(i => i.ArchiveMetadata.Modified < statics.syncTime, cancellationToken);
+                            long count = await mongoDBCollection.DeleteAsync(i => i.ArchiveMetadata.Modified < syncTime, cancellationToken);
                             await mongodb.SaveChangesAsync(cancellationToken);
                             _logger.Information("MongoDb {DtoName} sync updated: {SyncCount} objects and deleted {DeletedCount} objects", typeof(T).Name, totalCount, count);
                         }

@@ -102,7 +102,7 @@ internal class TextJsonSerializer<T> : SerializerBase<T>, IBsonDocumentSerialize
       BsonType.Decimal128 => JsonValue.Create((decimal)bsonReader.ReadDecimal128()),
       BsonType.MaxKey => new Func<JsonNode?>(() => { bsonReader.ReadMaxKey(); return JsonValue.Create<object>(null); })(),
       BsonType.MinKey => new Func<JsonNode?>(() => { bsonReader.ReadMinKey(); return JsonValue.Create<object>(null); })(),
-      _ => new Func<JsonNode?>(() => JsonValue.Create<object>(null))(),
+      _ => JsonValue.Create<object>(null),
     };
   }
 
