@@ -287,13 +287,13 @@ namespace Weltetor.Wildcat.MongoDb
         {
             // Only assemblies already loaded into the AppDomain are scanned. If any type cannot be
             // instantiated, the exception ends DoMigrationsAsync before any migration runs.
-            var typesImplementingInterface = AppDomain.CurrentDomain.GetAssemblies()
+            var migrationTypes = AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(assembly => assembly.GetTypes())
                 .Where(type => typeof(MongoDbMigration).IsAssignableFrom(type)
                     && !type.IsAbstract
                     && type.IsClass);
 
-            foreach (var type in typesImplementingInterface)
+            foreach (var type in migrationTypes)
             {
                 yield return (Activator.CreateInstance(type) as MongoDbMigration)!;
             }
