@@ -36,19 +36,19 @@ namespace Weltetor.Wildcat.MongoDb
         {
             var filterBuilder = Builders<BsonDocument>.Filter;
 
-            var collection = await mongoDatabase.ListCollectionsAsync(
+            var cursor = await mongoDatabase.ListCollectionsAsync(
                 new ListCollectionsOptions { Filter = filterBuilder.Eq<string>("name", name) },
                 cancellationToken);
 
             // Yields the collection's info document, or null when no collection has that name.
-            return await collection?.FirstOrDefaultAsync(cancellationToken)!;
+            return await cursor?.FirstOrDefaultAsync(cancellationToken)!;
         }
 
         protected async Task<IReadOnlyCollection<string>> GetAllCollectionNamesAsync(IMongoDatabase mongoDatabase, CancellationToken cancellationToken)
         {
-            var list = await mongoDatabase.ListCollectionNamesAsync(null, cancellationToken);
+            var cursor = await mongoDatabase.ListCollectionNamesAsync(null, cancellationToken);
 
-            return await list?.ToListAsync(cancellationToken)!;
+            return await cursor?.ToListAsync(cancellationToken)!;
         }
 
         /// <summary>
