@@ -129,9 +129,7 @@ namespace Weltetor.Wildcat.MongoDb
             { "validationAction", validationAction }
         });
 
-            var result = await mongoDatabase.RunCommandAsync(command, null, cancellationToken);
-
-            return result;
+            return await mongoDatabase.RunCommandAsync(command, null, cancellationToken);
         }
     }
 }
